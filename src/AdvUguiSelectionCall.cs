@@ -1,0 +1,42 @@
+using System;
+using UnityEngine;
+using UnityEngine.UI;
+using Utage;
+
+/// <summary>
+/// Call choice; initialising it writes the choice text into the call window's caller name.
+/// </summary>
+public class AdvUguiSelectionCall : AdvUguiSelection
+{
+    public void Init(AdvEngine engine, AdvSelection data, Action<AdvUguiSelection> ButtonClickedEvent)
+    {
+		this.data = data;
+
+        IAdvMessageWindow callMessageWindow = null;
+        IAdvMessageWindow[] arrray = engine.MessageWindowManager.GetComponentsInChildren<IAdvMessageWindow>(true);
+        foreach(var windows in arrray)
+        {
+            // Windows are matched by GameObject name; if several share the name, the last one
+            // found wins.
+            string layer = windows.gameObject.name;
+            if (layer.Equals("CallMessageWindow"))
+            {
+                callMessageWindow = windows;
+            }
+        }
+        if (callMessageWindow != null)
+        {
+            if (callMessageWindow is AdvCallMessageWindow)
+            {
+                var window = callMessageWindow as AdvCallMessageWindow;
+                window.caller.text = data.Text;
+            }
+        }
+
+        Button button = GetComponent<Button>();
+        button.onClick.AddListener(() => ButtonClickedEvent(this));
+    }
+    public override void OnInitSelected(Color color)
+    {
+    }
+}

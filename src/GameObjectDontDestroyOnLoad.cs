@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class GameObjectDontDestroyOnLoad : MonoBehaviour {
+
+    void Awake()
+    {
+        GameObject.DontDestroyOnLoad(this);
+    }
+}

@@ -1,0 +1,25 @@
+using UnityEngine;
+
+
+/// <summary>
+/// Empty window; the constructor and Unity hooks do nothing yet.
+/// </summary>
+public class UI3Window : GarmeVio.Core.UIWindowBase
+{
+  public UI3Window()
+  {
+
+  }
+
+  // Use this for initialization
+  void Start()
+  {
+
+  }
+
+  // Update is called once per frame
+  void Update()
+  {
+
+  }
+}
