@@ -367,13 +367,13 @@ public class CompassWindow : GarmeVio.Core.UIWindowBase
 
         panel.SetActive(true);
 
-        TiltDown td = null;
+        TiltDownEffect td = null;
         // The story parameter is read as a string of digits. Each digit 1, 2 or 3 shows that
         // charm, so a value of 13 shows charms 1 and 3.
         if (spirtit.Contains((1).ToString()))
         {
             spirit1.gameObject.SetActive(true);
-            td = sp1Tween.GetComponent<TiltDown>();
+            td = sp1Tween.GetComponent<TiltDownEffect>();
             // Turning TiltDown off and on again runs its OnDisable and OnEnable, so it restarts
             // each time a charm appears.
             td.enabled = false;
@@ -383,7 +383,7 @@ public class CompassWindow : GarmeVio.Core.UIWindowBase
         if (spirtit.Contains((2).ToString()))
         {
             spirit2.gameObject.SetActive(true);
-            td = sp2Tween.GetComponent<TiltDown>();
+            td = sp2Tween.GetComponent<TiltDownEffect>();
             td.enabled = false;
             td.enabled = true;
             sp2Tween.DOPlay();
@@ -391,7 +391,7 @@ public class CompassWindow : GarmeVio.Core.UIWindowBase
         if (spirtit.Contains((3).ToString()))
         {
             spirit3.gameObject.SetActive(true);
-            td = sp3Tween.GetComponent<TiltDown>();
+            td = sp3Tween.GetComponent<TiltDownEffect>();
             td.enabled = false;
             td.enabled = true;
             sp3Tween.DOPlay();
@@ -419,34 +419,34 @@ public class CompassWindow : GarmeVio.Core.UIWindowBase
         switch (index)
         {
             case 1:
-                TiltDown temp1 = sp1Tween.gameObject.GetComponent<TiltDown>();
+                TiltDownEffect temp1 = sp1Tween.gameObject.GetComponent<TiltDownEffect>();
                 temp1.enabled = false;
-                DestroyedFX fx1 = sp1Tween.gameObject.AddComponent<DestroyedFX>();
+                DestroyedEffect fx1 = sp1Tween.gameObject.AddComponent<DestroyedEffect>();
                 fx1.enabled = false;
                 fx1.enabled = true;
                 // The charm dissolves over 1.5 seconds. Only then is the choice stored and the
                 // window closed.
-                DOTween.To(x => fx1.Destroyed = x, 0f, 1, 1.5f).onComplete = () => { ChoicePath(index); };
+                DOTween.To(x => fx1.Strength = x, 0f, 1, 1.5f).onComplete = () => { ChoicePath(index); };
                 break;
             case 2:
-                TiltDown temp2 = sp2Tween.gameObject.GetComponent<TiltDown>();
+                TiltDownEffect temp2 = sp2Tween.gameObject.GetComponent<TiltDownEffect>();
                 temp2.enabled = false;
-                DestroyedFX fx2 = sp2Tween.gameObject.AddComponent<DestroyedFX>();
+                DestroyedEffect fx2 = sp2Tween.gameObject.AddComponent<DestroyedEffect>();
                 fx2.enabled = false;
                 fx2.enabled = true;
-                DOTween.To(x => fx2.Destroyed = x, 0f, 1, 1.5f).onComplete = () => { ChoicePath(index); };
+                DOTween.To(x => fx2.Strength = x, 0f, 1, 1.5f).onComplete = () => { ChoicePath(index); };
                 break;
             case 3:
-                TiltDown temp3 = sp3Tween.gameObject.GetComponent<TiltDown>();
+                TiltDownEffect temp3 = sp3Tween.gameObject.GetComponent<TiltDownEffect>();
                 temp3.enabled = false;
-                DestroyedFX fx3 = sp3Tween.gameObject.GetComponent<DestroyedFX>();
+                DestroyedEffect fx3 = sp3Tween.gameObject.GetComponent<DestroyedEffect>();
                 if (null == fx3)
                 {
-                    fx3 = sp3Tween.gameObject.AddComponent<DestroyedFX>();
+                    fx3 = sp3Tween.gameObject.AddComponent<DestroyedEffect>();
                 }
                 fx3.enabled = false;
                 fx3.enabled = true;
-                DOTween.To(x => fx3.Destroyed = x, 0f, 1, 1.5f).onComplete = () => { ChoicePath(index); };
+                DOTween.To(x => fx3.Strength = x, 0f, 1, 1.5f).onComplete = () => { ChoicePath(index); };
                 break;
         }
     }

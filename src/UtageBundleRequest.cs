@@ -42,7 +42,7 @@ public class UtageBundleRequest : IAssetRequest<UtageBundleRequest>
     private LoadAssetCompleteCallback assetCompleteCallback;
     private LoadErrorCallback errorCallback;
 
-    public void Load(string url, RequestOption option, LoadCompleteCallback<UtageBundleRequest> callback,
+    public void Load(string url, RequestOption option, LoadCompleteCallback<UtageBundleRequest> callback = null,
         LoadErrorCallback errorCallback = null)
     {
         IResourceModule resModule = App.Instance.Get<IResourceModule>();

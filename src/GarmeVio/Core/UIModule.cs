@@ -418,7 +418,7 @@ namespace GarmeVio.Core
             ui.UIAsset.startTween.Clear();
             float maxDuration = 0;
             Tween maxTimeTween = null;
-            DG.Tweening.DOTweenAnimation[] animations = ui.GetComponentsInChildren<DG.Tweening.DOTweenAnimation>();
+            DG.Tweening.DOTweenAnimation[] animations = ui.GetComponentsInChildren<DG.Tweening.DOTweenAnimation>(true);
             for (int i = 0; i < animations.Length; i++)
             {
                 animations[i].DOPlayById("start");

@@ -1,0 +1,193 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace GarmeVio.Core
+{
+    /// <summary>
+    /// 状态机：状态类型为T，同一时间只有一个当前状态
+    /// </summary>
+    public interface IFsm<T> where T : class
+    {
+        T CurrentState { get; }
+        void Start(Type stateType);
+        void ChangeState(Type stateType);
+    }
+
+    /// <summary>
+    /// 状态机模块接口
+    /// </summary>
+    public interface IFsmModule : IModule
+    {
+        IFsm<T> CreateFsm<T>(params T[] states) where T : class;
+        IFsm<T> GetFsm<T>() where T : class;
+    }
+
+    /// <summary>
+    /// 状态生命周期，由状态机调用
+    /// </summary>
+    internal interface IFsmState<T> where T : class
+    {
+        void OnInit(IFsm<T> fsm);
+        void OnEnter(IFsm<T> fsm);
+        void OnUpdate(IFsm<T> fsm);
+        void OnLeave(IFsm<T> fsm, bool isShutdown);
+    }
+
+    internal abstract class FsmBase
+    {
+        public abstract void Update();
+        public abstract void Shutdown();
+    }
+
+    internal class Fsm<T> : FsmBase, IFsm<T> where T : class
+    {
+        private Dictionary<Type, T> states = new Dictionary<Type, T>();
+        private T currentState;
+
+        public Fsm(T[] allStates)
+        {
+            for (int i = 0; i < allStates.Length; i++)
+            {
+                if (!(allStates[i] is IFsmState<T>))
+                {
+                    Debug.LogError("Not a state of " + typeof(T).Name + ": " + allStates[i]);
+                    continue;
+                }
+                states[allStates[i].GetType()] = allStates[i];
+            }
+            foreach (T state in states.Values)
+            {
+                ((IFsmState<T>)state).OnInit(this);
+            }
+        }
+
+        public T CurrentState
+        {
+            get { return currentState; }
+        }
+
+        public void Start(Type stateType)
+        {
+            if (currentState != null)
+            {
+                Debug.LogError("Fsm is already running: " + typeof(T).Name);
+                return;
+            }
+            T state;
+            if (!states.TryGetValue(stateType, out state))
+            {
+                Debug.LogError("Not find state: " + stateType);
+                return;
+            }
+            currentState = state;
+            ((IFsmState<T>)currentState).OnEnter(this);
+        }
+
+        public void ChangeState(Type stateType)
+        {
+            T state;
+            if (currentState == null || !states.TryGetValue(stateType, out state))
+            {
+                Debug.LogError("Can not change to state: " + stateType);
+                return;
+            }
+            ((IFsmState<T>)currentState).OnLeave(this, false);
+            currentState = state;
+            ((IFsmState<T>)currentState).OnEnter(this);
+        }
+
+        public override void Update()
+        {
+            if (currentState != null)
+            {
+                ((IFsmState<T>)currentState).OnUpdate(this);
+            }
+        }
+
+        public override void Shutdown()
+        {
+            if (currentState != null)
+            {
+                T state = currentState;
+                currentState = null;
+                ((IFsmState<T>)state).OnLeave(this, true);
+            }
+        }
+    }
+
+    /// <summary>
+    /// 状态机模块，每个状态类型一个状态机，由模块更新驱动
+    /// </summary>
+    public class FsmModule : IFsmModule
+    {
+        private Dictionary<Type, FsmBase> fsms = new Dictionary<Type, FsmBase>();
+        private List<FsmBase> updateList = new List<FsmBase>();
+        private float initProgress = 0f;
+
+        public float InitProgress
+        {
+            get { return initProgress; }
+        }
+
+        public string ProgressDesc
+        {
+            get { return string.Empty; }
+        }
+
+        public string ModuleName
+        {
+            get { return "状态机模块"; }
+        }
+
+        public IEnumerator Init()
+        {
+            initProgress = 1f;
+            yield break;
+        }
+
+        public void Start()
+        {
+        }
+
+        public void Update()
+        {
+            // A copy, so a state may create a state machine while it is updated.
+            updateList.Clear();
+            updateList.AddRange(fsms.Values);
+            for (int i = 0; i < updateList.Count; i++)
+            {
+                updateList[i].Update();
+            }
+        }
+
+        public void Disable()
+        {
+            foreach (FsmBase fsm in fsms.Values)
+            {
+                fsm.Shutdown();
+            }
+            fsms.Clear();
+        }
+
+        public IFsm<T> CreateFsm<T>(params T[] states) where T : class
+        {
+            FsmBase old;
+            if (fsms.TryGetValue(typeof(T), out old))
+            {
+                old.Shutdown();
+            }
+            Fsm<T> fsm = new Fsm<T>(states);
+            fsms[typeof(T)] = fsm;
+            return fsm;
+        }
+
+        public IFsm<T> GetFsm<T>() where T : class
+        {
+            FsmBase fsm;
+            fsms.TryGetValue(typeof(T), out fsm);
+            return fsm as IFsm<T>;
+        }
+    }
+}
