@@ -46,6 +46,7 @@ public class ButtonEventHandler : MonoBehaviour, IPointerDownHandler, IPointerUp
         // release.
         longHold = false;
         isDown = true;
+        lastIsDownTime = Time.time;
         // Code subscribers run before the Inspector-wired UnityEvent on both press and release.
         if (OnPointerDownEvent != null)
         {

@@ -1,0 +1,168 @@
+using System.IO;
+using System.Text.Json.Nodes;
+using GarmeVio.Core;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Tests
+{
+    // The window of the test's own bundle: notes when its tweens end.
+    public class ProbeWindow : UIWindowBase
+    {
+        public bool started;
+        public bool disabled;
+
+        public override void StartTweenComplete()
+        {
+            started = true;
+        }
+
+        public override void DisableTweenComplete()
+        {
+            disabled = true;
+        }
+    }
+
+    public class UIModuleTest
+    {
+        private static readonly string[] Layers = { "[FixedLayer]", "[NormalLayer]", "[PopUpLayer]", "[TopbarLayer]" };
+
+        [Fact]
+        public void OpenLoadsTheWindowOntoItsLayerAndCloseSendsItToThePool()
+        {
+            World.Reset();
+            string assets = Launch.Assets();
+            string dir = Path.Combine(assets, "StreamingAssets", "Bundles", "Windows");
+            // Start tweens end at 0.4 s and, after a 0.3 s delay, at 0.5 s; the disable one at 0.2 s.
+            File.WriteAllText(Path.Combine(dir, "ui", "probewindow.prefab.bytes"), "{\"ProbeWindow\": {\"components\": [{\"type\": \"GarmeVio.Core.UIWindowComponent\", \"uiType\": \"Pop\", \"uiWindowName\": \"ProbeWindow\"}], \"children\": ["
+                + "{\"components\": [{\"type\": \"DG.Tweening.DOTweenAnimation\", \"id\": \"start\", \"duration\": 0.4}]}, "
+                + "{\"components\": [{\"type\": \"DG.Tweening.DOTweenAnimation\", \"id\": \"start\", \"duration\": 0.2, \"delay\": 0.3}]}, "
+                + "{\"components\": [{\"type\": \"DG.Tweening.DOTweenAnimation\", \"id\": \"disable\", \"duration\": 0.2}]}]}}");
+            JsonNode manifest = JsonNode.Parse(File.ReadAllText(Path.Combine(dir, "Windows")));
+            manifest["AssetBundleManifest"]["ui/probewindow.prefab.bytes"] = new JsonArray();
+            File.WriteAllText(Path.Combine(dir, "Windows"), manifest.ToJsonString());
+            File.AppendAllText(Path.Combine(dir, "ResourceInfo.csv"), "ui/probewindow.prefab.bytes,0,0\n");
+            Launch.Run(null, assets);
+            IUIModule ui = App.Instance.Get<IUIModule>();
+
+            ProbeWindow window = (ProbeWindow)Open(ui, "ProbeWindow");
+            Assert.Equal("[PopUpLayer]", window.transform.parent.name);
+            Assert.Same(window, ui.GetUI<ProbeWindow>());
+            bool repeated = false;
+            ui.OpenUIAsync("ProbeWindow", null, w => repeated = w == null);
+            Assert.True(repeated);
+            Assert.Contains("Error: Repeat open:[ProbeWindow]", World.Logs);
+            Host.RunUntil(() => false, 13);
+            Assert.False(window.started);
+            Assert.True(Host.RunUntil(() => window.started, 4));
+
+            GameObject go = window.gameObject;
+            window.Close();
+            Host.RunUntil(() => false, 4);
+            Assert.False(window.disabled);
+            Assert.True(Host.RunUntil(() => window == null, 4));
+            Assert.True(window.disabled);
+            Assert.False(go.activeSelf);
+            Assert.Equal("[RecycleLayer]", go.transform.parent.name);
+            Assert.Null(ui.GetUI<ProbeWindow>());
+
+            ProbeWindow again = null;
+            ui.OpenUIAsync("ProbeWindow", null, w => again = (ProbeWindow)w);
+            Assert.Same(go, again.gameObject);
+            Assert.True(Host.RunUntil(() => again.started, 17));
+        }
+
+        [Fact]
+        public void HideOtherHidesTheShownWindowsUntilItCloses()
+        {
+            World.Boot();
+            UI1Window normal = World.Open<UI1Window>();
+            UI2Window fixedOne = World.Open<UI2Window>();
+            UI3Window hiding = World.Open<UI3Window>();
+            Assert.False(normal.gameObject.activeSelf || fixedOne.gameObject.activeSelf);
+            UI7Window hidingToo = World.Open<UI7Window>();
+            Assert.False(hiding.gameObject.activeSelf);
+            hidingToo.Close();
+            Assert.True(Host.RunUntil(() => hidingToo == null));
+            Assert.True(hiding.gameObject.activeSelf);
+            Assert.False(normal.gameObject.activeSelf);
+            hiding.Close();
+            Assert.True(Host.RunUntil(() => hiding == null));
+            Assert.True(normal.gameObject.activeSelf && fixedOne.gameObject.activeSelf);
+        }
+
+        [Fact]
+        public void CloseOtherAndCloseAllUIPoolEveryWindowForTheNextOpen()
+        {
+            World.Boot();
+            IUIModule ui = App.Instance.Get<IUIModule>();
+            GameObject normal = World.Open<UI1Window>().gameObject;
+            GameObject top = World.Open<UI4Window>().gameObject;
+            GameObject closing = World.Open<UI5Window>().gameObject;
+            Assert.Null(ui.GetUI<UI1Window>());
+            Assert.Equal("[RecycleLayer]", normal.transform.parent.name);
+            Assert.False(top.activeSelf);
+            ui.CloseAllUI();
+            Assert.Null(ui.GetUI<UI5Window>());
+            Assert.Equal("[RecycleLayer]", closing.transform.parent.name);
+            UIWindowBase again = null;
+            ui.OpenUIAsync("UI4Window", null, w => again = w);
+            Assert.Same(top, again.gameObject);
+        }
+
+        [Fact]
+        public void WindowLookupsFindWhatThePrefabHolds()
+        {
+            World.Boot();
+            UI1Window window = World.Open<UI1Window>();
+            GameObject panel = window.transform.Find("Panel").gameObject;
+            Assert.Same(panel, window.GetUIObject("Panel"));
+            Assert.Same(panel.GetComponent<Image>(), window.GetUIComponent<Image>("Panel"));
+            Assert.Same(panel, window.GetComponetFromPath(typeof(GameObject), "Panel", window.transform));
+            Assert.Same(window.transform.Find("Content/Body").GetComponent<CanvasGroup>(), window.GetPathComponetFromPath<CanvasGroup>("Body", window.transform.Find("Content")));
+            Assert.Null(window.GetComponetFromPath(typeof(Image), "Nope", window.transform));
+            Assert.Contains("Error: [UI1Window]GetComponet Error: Nope", World.Logs);
+        }
+
+        [Fact]
+        public void ProceduresChangeBetweenTheListedOnesOnly()
+        {
+            World.Boot();
+            IFsm<IProcedure> fsm = App.Instance.Get<IFsmModule>().GetFsm<IProcedure>();
+            fsm.ChangeState(typeof(ProcedureTest));
+            Assert.IsType<ProcedureTest>(fsm.CurrentState);
+            fsm.ChangeState(typeof(ProcedureTest2));
+            Assert.IsType<ProcedureTest2>(fsm.CurrentState);
+            fsm.ChangeState(typeof(ProbeWindow));
+            Assert.IsType<ProcedureTest2>(fsm.CurrentState);
+            Assert.Contains("Error: Can not change to state: Tests.ProbeWindow", World.Logs);
+        }
+
+        [Fact]
+        public void UI1WindowToUI7WindowEachOpenAndClose()
+        {
+            World.Boot();
+            IUIModule ui = App.Instance.Get<IUIModule>();
+            for (int i = 1; i <= 7; i++)
+            {
+                UIWindowBase window = Open(ui, "UI" + i + "Window");
+                Assert.Equal("UI" + i + "Window", window.GetType().Name);
+                Assert.Equal(Layers[(int)window.UIAsset.uiType], window.transform.parent.name);
+                GameObject go = window.gameObject;
+                ui.CloseUI(window.UIName);
+                Assert.True(Host.RunUntil(() => window == null));
+                Assert.False(go.activeSelf);
+                Assert.Equal("[RecycleLayer]", go.transform.parent.name);
+            }
+        }
+
+        private static UIWindowBase Open(IUIModule ui, string name)
+        {
+            UIWindowBase window = null;
+            ui.OpenUIAsync(name, null, w => window = w);
+            Assert.True(Host.RunUntil(() => window != null), string.Join("\n", World.Logs));
+            return window;
+        }
+    }
+}
