@@ -14,7 +14,6 @@ namespace EnhancedUI.EnhancedScroller
 
     public class EnhancedScrollerCellView : MonoBehaviour
     {
-        public string cellIdentifier;
         [NonSerialized]
         public int dataIndex;
         [NonSerialized]
@@ -37,11 +36,6 @@ namespace EnhancedUI.EnhancedScroller
         // Every view built so far and the prefab it was copied from.
         private readonly Dictionary<EnhancedScrollerCellView, EnhancedScrollerCellView> prefabs = new Dictionary<EnhancedScrollerCellView, EnhancedScrollerCellView>();
         private float scrollPosition;
-
-        public int NumberOfCells
-        {
-            get { return cellSizes.Count; }
-        }
 
         // Pixels scrolled from the top, kept between 0 and the content height less the view height.
         public float ScrollPosition

@@ -123,17 +123,6 @@ namespace UnityEngine
                 routine.done = true;
             }
         }
-
-        public void StopAllCoroutines()
-        {
-            foreach (Coroutine coroutine in Host.coroutines)
-            {
-                if (coroutine.owner == this)
-                {
-                    coroutine.done = true;
-                }
-            }
-        }
     }
 
     public class YieldInstruction

@@ -17,11 +17,6 @@ namespace UnityEngine
         {
             get { return Host.CompassHeading; }
         }
-
-        public float trueHeading
-        {
-            get { return Host.CompassHeading; }
-        }
     }
 
     public class Gyroscope

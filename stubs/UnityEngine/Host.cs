@@ -406,7 +406,7 @@ namespace UnityEngine
                 {
                     bool engine = t.Assembly == typeof(Host).Assembly;
                     bool serialized = engine || field.IsPublic || field.IsDefined(typeof(SerializeField), true);
-                    if (serialized && !field.IsNotSerialized && !field.IsInitOnly && Serializable(field.FieldType))
+                    if (serialized && !field.IsDefined(typeof(NonSerializedAttribute), false) && !field.IsInitOnly && Serializable(field.FieldType))
                     {
                         field.SetValue(target, CopyValue(field.GetValue(source), map));
                     }

@@ -53,11 +53,6 @@ namespace UnityEngine
 
         public static event LogCallback logMessageReceived;
 
-        public static string dataPath
-        {
-            get { return Host.AssetsPath; }
-        }
-
         public static string streamingAssetsPath
         {
             get { return Host.AssetsPath + "/StreamingAssets"; }

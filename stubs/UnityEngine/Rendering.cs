@@ -37,14 +37,12 @@ namespace UnityEngine
         public bool pixelPerfect;
         public float planeDistance = 100f;
         public Camera worldCamera;
-        public int sortingOrder;
     }
 
     public class CanvasGroup : Behaviour
     {
         public float alpha = 1f;
         public bool interactable = true;
-        public bool blocksRaycasts = true;
     }
 
     public class Shader : Object

@@ -40,11 +40,6 @@ namespace UnityEngine.SceneManagement
         {
             get { return sceneName; }
         }
-
-        public bool isLoaded
-        {
-            get { return SceneManager.loaded.Contains(sceneName); }
-        }
     }
 
     public static class SceneManager
@@ -52,11 +47,6 @@ namespace UnityEngine.SceneManagement
         internal const string DontDestroyOnLoadScene = "DontDestroyOnLoad";
         internal static readonly List<string> loaded = new List<string>();
         internal static string activeSceneName;
-
-        public static Scene GetActiveScene()
-        {
-            return new Scene(activeSceneName);
-        }
 
         public static void LoadScene(string sceneName)
         {

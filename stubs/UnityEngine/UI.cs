@@ -50,7 +50,6 @@ namespace UnityEngine.UI
     {
         [SerializeField]
         protected string m_Text = string.Empty;
-        public int fontSize = 14;
 
         // Null is kept as the empty string.
         public virtual string text
