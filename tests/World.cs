@@ -3,7 +3,6 @@ using System.IO;
 using System.Runtime.CompilerServices;
 using GarmeVio.Core;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Utage;
 using Xunit;
@@ -59,8 +58,7 @@ namespace Tests
         public static App Boot()
         {
             Reset();
-            SceneManager.LoadScene("Start");
-            Assert.True(Host.RunUntil(() => Procedure is ProcedureUtageStart), string.Join("\n", Logs));
+            Launch.Run();
             return App.Instance;
         }
 
