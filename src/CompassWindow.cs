@@ -374,7 +374,7 @@ public class CompassWindow : GarmeVio.Core.UIWindowBase
         {
             spirit1.gameObject.SetActive(true);
             td = sp1Tween.GetComponent<TiltDownEffect>();
-            // Turning TiltDown off and on again runs its OnDisable and OnEnable, so it restarts
+            // Turning TiltDownEffect off and on again runs its OnEnable, so it restarts
             // each time a charm appears.
             td.enabled = false;
             td.enabled = true;
