@@ -12,8 +12,7 @@ namespace DG.Tweening
     public enum LoopType
     {
         Restart,
-        Yoyo,
-        Incremental
+        Yoyo
     }
 
     public abstract class Tween
@@ -167,17 +166,13 @@ namespace DG.Tweening
             }
         }
 
-        // The setter gets 0 at the start value and 1 at the end value (past 1 for Incremental loops).
+        // The setter gets 0 at the start value and 1 at the end value.
         internal override void Render(float time, int loop)
         {
             float t = duration > 0f ? time / duration : 1f;
             if (loopType == LoopType.Yoyo && loop % 2 == 1)
             {
                 t = 1f - t;
-            }
-            else if (loopType == LoopType.Incremental)
-            {
-                t += loop;
             }
             setter(t);
         }
@@ -208,10 +203,6 @@ namespace DG.Tweening
 
         internal override void Render(float time, int loop)
         {
-            if (loopType == LoopType.Yoyo && loop % 2 == 1)
-            {
-                time = duration - time;
-            }
             float[] starts = new float[children.Count];
             float at = 0f;
             for (int i = 0; i < children.Count; i++)
@@ -378,18 +369,10 @@ namespace DG.Tweening
             return DOTween.Make(target, duration, () => from = target.alpha, p => target.alpha = from + (endValue - from) * p);
         }
 
-        public static Tweener DOAnchorPos(this RectTransform target, Vector2 endValue, float duration, bool snapping = false)
+        public static Tweener DOAnchorPos(this RectTransform target, Vector2 endValue, float duration)
         {
             Vector2 from = Vector2.zero;
-            return DOTween.Make(target, duration, () => from = target.anchoredPosition, p =>
-            {
-                Vector2 v = from + (endValue - from) * p;
-                if (snapping)
-                {
-                    v = new Vector2((float)System.Math.Round(v.x), (float)System.Math.Round(v.y));
-                }
-                target.anchoredPosition = v;
-            });
+            return DOTween.Make(target, duration, () => from = target.anchoredPosition, p => target.anchoredPosition = from + (endValue - from) * p);
         }
 
         // Types the new text over the old one, a character at a time (rich-text tags are typed like the rest).

@@ -17,8 +17,6 @@ namespace EnhancedUI.EnhancedScroller
         [NonSerialized]
         public int dataIndex;
         [NonSerialized]
-        public int cellIndex;
-        [NonSerialized]
         public bool active;
 
         public virtual void RefreshCellView()
@@ -170,7 +168,6 @@ namespace EnhancedUI.EnhancedScroller
                     cellView.transform.SetParent(transform, false);
                     cellView.transform.SetAsLastSibling();
                     cellView.dataIndex = i;
-                    cellView.cellIndex = i;
                     cellView.active = true;
                     activeCellViews.Add(cellView);
                 }

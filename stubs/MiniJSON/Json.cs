@@ -10,10 +10,6 @@ namespace MiniJSON
         // other numbers double; bad JSON gives null.
         public static object Deserialize(string json)
         {
-            if (json == null)
-            {
-                return null;
-            }
             try
             {
                 using (JsonDocument document = JsonDocument.Parse(json))

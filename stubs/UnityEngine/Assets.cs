@@ -25,28 +25,18 @@ namespace UnityEngine
         {
             get { return Encoding.UTF8.GetString(data); }
         }
-
-        public byte[] bytes
-        {
-            get { return data; }
-        }
     }
 
     public static class Resources
     {
         public static T Load<T>(string path) where T : Object
         {
-            return Load(path) as T;
-        }
-
-        public static Object Load(string path)
-        {
             foreach (string extension in new[] { ".json", ".txt", ".bytes" })
             {
                 string file = Path.Combine(Host.AssetsPath, "Resources", path + extension);
                 if (File.Exists(file))
                 {
-                    return new TextAsset(File.ReadAllBytes(file)) { name = Path.GetFileName(path) };
+                    return new TextAsset(File.ReadAllBytes(file)) as T;
                 }
             }
             return null;
@@ -149,11 +139,6 @@ namespace UnityEngine
                 }
             }
             return asset;
-        }
-
-        public T LoadAsset<T>(string name) where T : Object
-        {
-            return LoadAsset(name) as T;
         }
 
         public Object[] LoadAllAssets()
@@ -332,7 +317,6 @@ namespace UnityEngine
 
         public WWW(string url)
         {
-            this.url = url;
             createdFrame = Time.frameCount;
             if (url.StartsWith("http://") || url.StartsWith("https://"))
             {
@@ -349,8 +333,6 @@ namespace UnityEngine
                 failure = "Couldn't open file " + path;
             }
         }
-
-        public string url { get; private set; }
 
         public bool isDone
         {
@@ -373,11 +355,6 @@ namespace UnityEngine
                 Finish();
                 return data;
             }
-        }
-
-        public string text
-        {
-            get { return bytes == null ? string.Empty : Encoding.UTF8.GetString(bytes); }
         }
 
         public AssetBundle assetBundle

@@ -15,7 +15,6 @@ namespace UnityEngine
         private bool active = true;
 
         public string tag = "Untagged";
-        public int layer;
 
         public GameObject() : this("New Game Object")
         {
@@ -67,11 +66,6 @@ namespace UnityEngine
             get { return active && (trans.parent == null || trans.parent.gameObject.activeInHierarchy); }
         }
 
-        public SceneManagement.Scene scene
-        {
-            get { return new SceneManagement.Scene(trans.root.gameObject.sceneName); }
-        }
-
         internal bool Live
         {
             get { return !template && !destroyed; }
@@ -101,11 +95,6 @@ namespace UnityEngine
                     }
                 }
             });
-        }
-
-        public bool CompareTag(string value)
-        {
-            return tag == value;
         }
 
         public T AddComponent<T>() where T : Component

@@ -371,7 +371,6 @@ namespace UnityEngine
         {
             GameObject go = new GameObject(source.name);
             go.tag = source.tag;
-            go.layer = source.layer;
             go.SetActive(source.activeSelf);
             if (source.transform is RectTransform)
             {

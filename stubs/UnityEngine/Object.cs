@@ -7,8 +7,6 @@ namespace UnityEngine
     public enum HideFlags
     {
         None = 0,
-        HideInHierarchy = 1,
-        DontSave = 52,
         HideAndDontSave = 61
     }
 
@@ -64,22 +62,12 @@ namespace UnityEngine
             return base.GetHashCode();
         }
 
-        public override string ToString()
-        {
-            return name + " (" + GetType().FullName + ")";
-        }
-
         public static void Destroy(Object obj)
         {
             if (!ReferenceEquals(obj, null) && !obj.destroyed)
             {
                 Host.pendingDestroy.Add(obj);
             }
-        }
-
-        public static void Destroy(Object obj, float t)
-        {
-            Destroy(obj);
         }
 
         public static void DestroyImmediate(Object obj)
@@ -99,11 +87,6 @@ namespace UnityEngine
         public static Object Instantiate(Object original)
         {
             return Host.Copy(original, null, true);
-        }
-
-        public static T Instantiate<T>(T original) where T : Object
-        {
-            return (T)Host.Copy(original, null, true);
         }
 
         public static T Instantiate<T>(T original, Transform parent) where T : Object

@@ -73,16 +73,6 @@ namespace UnityEngine
             name = shader != null ? shader.name : string.Empty;
         }
 
-        public Material(Material source)
-        {
-            shader = source.shader;
-            name = source.name;
-            foreach (KeyValuePair<string, float> pair in source.floats)
-            {
-                floats[pair.Key] = pair.Value;
-            }
-        }
-
         public void SetFloat(string name, float value)
         {
             floats[name] = value;

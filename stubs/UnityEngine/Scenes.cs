@@ -27,21 +27,6 @@ namespace UnityEngine.SceneManagement
         Additive
     }
 
-    public struct Scene
-    {
-        private readonly string sceneName;
-
-        internal Scene(string name)
-        {
-            sceneName = name;
-        }
-
-        public string name
-        {
-            get { return sceneName; }
-        }
-    }
-
     public static class SceneManager
     {
         internal const string DontDestroyOnLoadScene = "DontDestroyOnLoad";

@@ -2,7 +2,6 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine.Events;
-using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
 {
@@ -72,7 +71,7 @@ namespace UnityEngine.UI
         public bool interactable = true;
     }
 
-    public class Button : Selectable, IPointerClickHandler
+    public class Button : Selectable
     {
         [Serializable]
         public class ButtonClickedEvent : UnityEvent
@@ -80,18 +79,9 @@ namespace UnityEngine.UI
         }
 
         public ButtonClickedEvent onClick { get; set; } = new ButtonClickedEvent();
-
-        // A click counts only on an active, interactable button.
-        public virtual void OnPointerClick(PointerEventData eventData)
-        {
-            if (isActiveAndEnabled && interactable)
-            {
-                onClick.Invoke();
-            }
-        }
     }
 
-    public class Toggle : Selectable, IPointerClickHandler
+    public class Toggle : Selectable
     {
         [Serializable]
         public class ToggleEvent : UnityEvent<bool>
@@ -121,23 +111,11 @@ namespace UnityEngine.UI
                 onValueChanged.Invoke(value);
             }
         }
-
-        // A click flips the toggle, except the one that is on in a group that may not be all off.
-        public virtual void OnPointerClick(PointerEventData eventData)
-        {
-            if (!isActiveAndEnabled || !interactable || (m_IsOn && group != null && !group.allowSwitchOff))
-            {
-                return;
-            }
-            isOn = !m_IsOn;
-        }
     }
 
     // The group's toggles are the active ones whose group is this one.
     public class ToggleGroup : MonoBehaviour
     {
-        public bool allowSwitchOff;
-
         public void SetAllTogglesOff()
         {
             foreach (Toggle toggle in Toggles())
@@ -173,31 +151,16 @@ namespace UnityEngine.UI
 
     public class Slider : Selectable
     {
-        [Serializable]
-        public class SliderEvent : UnityEvent<float>
-        {
-        }
-
         public float minValue;
         public float maxValue = 1f;
         [SerializeField]
         private float m_Value;
-        public SliderEvent onValueChanged = new SliderEvent();
 
-        // Kept within [minValue, maxValue]; a change is reported.
+        // Kept within [minValue, maxValue].
         public float value
         {
             get { return m_Value; }
-            set
-            {
-                float clamped = Mathf.Clamp(value, minValue, maxValue);
-                if (clamped == m_Value)
-                {
-                    return;
-                }
-                m_Value = clamped;
-                onValueChanged.Invoke(clamped);
-            }
+            set { m_Value = Mathf.Clamp(value, minValue, maxValue); }
         }
     }
 

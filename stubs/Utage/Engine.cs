@@ -178,22 +178,9 @@ namespace Utage
         // The scenario is not rebuilt here: this marks the engine started.
         public IEnumerator LoadEngineAsync(Action onFailed)
         {
-            AdvEngine engine = GetComponent<AdvEngine>();
-            if (engine == null)
-            {
-                engine = FindObjectOfType<AdvEngine>();
-            }
-            if (engine == null)
-            {
-                Debug.LogError("AdvEngine is not found");
-                if (onFailed != null)
-                {
-                    onFailed();
-                }
-                yield break;
-            }
-            engine.IsStarted = true;
+            FindObjectOfType<AdvEngine>().IsStarted = true;
             Debug.Log("Utage engine started (" + strage + ", " + rootResourceDir + ")");
+            yield break;
         }
     }
 

@@ -8,19 +8,10 @@ namespace Utage
 {
     public static class FilePathUtil
     {
-        // Joins with '/', one separator between parts.
+        // Joins with '/', as the game's own FilePathUtil does.
         public static string Combine(params string[] paths)
         {
-            string result = string.Empty;
-            foreach (string path in paths)
-            {
-                if (string.IsNullOrEmpty(path))
-                {
-                    continue;
-                }
-                result = result.Length == 0 ? path : result.TrimEnd('/', '\\') + "/" + path.TrimStart('/', '\\');
-            }
-            return result;
+            return GarmeVio.Core.FilePathUtil.Combine(paths);
         }
 
         public static string ToStreamingAssetsPath(string path)

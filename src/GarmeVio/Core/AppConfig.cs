@@ -12,7 +12,6 @@ namespace GarmeVio.Core
         public enum ResourceType
         {
             Local,
-            Stream,
             Server
         }
 
@@ -23,13 +22,7 @@ namespace GarmeVio.Core
 
         public static AppConfig Load()
         {
-            TextAsset asset = Resources.Load<TextAsset>("AppConfig");
-            if (asset == null)
-            {
-                Debug.LogError("Not find AppConfig!");
-                return new AppConfig();
-            }
-            return JsonUtility.FromJson<AppConfig>(asset.text);
+            return JsonUtility.FromJson<AppConfig>(Resources.Load<TextAsset>("AppConfig").text);
         }
     }
 }

@@ -8,7 +8,6 @@ namespace GarmeVio.Core
     /// </summary>
     public class BundleRequest : IAssetRequest<BundleRequest>
     {
-        private string assetName;
         private ILoader loader;
         private List<ILoader> dependencies = new List<ILoader>();
         private bool isLoad;
@@ -18,11 +17,6 @@ namespace GarmeVio.Core
         private int waitNum;
         private LoadCompleteCallback<BundleRequest> completeCallback;
         private LoadErrorCallback errorCallback;
-
-        public string AssetName
-        {
-            get { return assetName; }
-        }
 
         public bool IsDone
         {
@@ -38,7 +32,6 @@ namespace GarmeVio.Core
             LoadErrorCallback errorCallback = null)
         {
             IResourceModule resModule = App.Instance.Get<IResourceModule>();
-            assetName = name;
             completeCallback = callback;
             this.errorCallback = errorCallback;
             loader = GetLoader(resModule, name, option, RequestCompleteCallback, out isLoad);

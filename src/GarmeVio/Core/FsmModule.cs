@@ -29,7 +29,6 @@ namespace GarmeVio.Core
     /// </summary>
     internal interface IFsmState<T> where T : class
     {
-        void OnInit(IFsm<T> fsm);
         void OnEnter(IFsm<T> fsm);
         void OnUpdate(IFsm<T> fsm);
         void OnLeave(IFsm<T> fsm, bool isShutdown);
@@ -50,16 +49,7 @@ namespace GarmeVio.Core
         {
             for (int i = 0; i < allStates.Length; i++)
             {
-                if (!(allStates[i] is IFsmState<T>))
-                {
-                    Debug.LogError("Not a state of " + typeof(T).Name + ": " + allStates[i]);
-                    continue;
-                }
                 states[allStates[i].GetType()] = allStates[i];
-            }
-            foreach (T state in states.Values)
-            {
-                ((IFsmState<T>)state).OnInit(this);
             }
         }
 
@@ -129,16 +119,6 @@ namespace GarmeVio.Core
         public float InitProgress
         {
             get { return initProgress; }
-        }
-
-        public string ProgressDesc
-        {
-            get { return string.Empty; }
-        }
-
-        public string ModuleName
-        {
-            get { return "状态机模块"; }
         }
 
         public IEnumerator Init()

@@ -23,7 +23,6 @@ namespace GarmeVio.Core
         event LoadErrorCallback errorCallback;
         event LoadAssetCompleteCallback assetCompleteCallback;
 
-        string Url { get; }
         bool IsDone { get; }
         UnityEngine.Object Asset { get; }
         int RetainCount { get; }

@@ -9,8 +9,6 @@ namespace GarmeVio.Core
     public interface IModule
     {
         float InitProgress { get; }
-        string ProgressDesc { get; }
-        string ModuleName { get; }
         IEnumerator Init();
         void Start();
         void Update();

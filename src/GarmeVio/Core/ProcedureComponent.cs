@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using UnityEngine;
 
 namespace GarmeVio.Core
@@ -11,29 +10,15 @@ namespace GarmeVio.Core
     {
         public void SetProcedure(string[] procedureNames, string entranceProcedure)
         {
-            List<IProcedure> procedures = new List<IProcedure>();
-            Type entranceType = Util.GetType(entranceProcedure);
-            bool hasEntrance = false;
+            IProcedure[] procedures = new IProcedure[procedureNames.Length];
             for (int i = 0; i < procedureNames.Length; i++)
             {
-                Type type = Util.GetType(procedureNames[i]);
-                if (type == null || !typeof(ProcedureBase).IsAssignableFrom(type) || type.IsAbstract)
-                {
-                    Debug.LogError("Not find procedure: " + procedureNames[i]);
-                    continue;
-                }
-                procedures.Add((IProcedure)Activator.CreateInstance(type));
-                hasEntrance |= type == entranceType;
+                procedures[i] = (IProcedure)Activator.CreateInstance(Util.GetType(procedureNames[i]));
             }
 
             IProcedureModule procedureModule = App.Instance.Get<IProcedureModule>();
-            procedureModule.Initialize(App.Instance.Get<IFsmModule>(), procedures.ToArray());
-            if (!hasEntrance)
-            {
-                Debug.LogError("Entrance procedure is invalid: " + entranceProcedure);
-                return;
-            }
-            procedureModule.StartProcedure(entranceType);
+            procedureModule.Initialize(App.Instance.Get<IFsmModule>(), procedures);
+            procedureModule.StartProcedure(Util.GetType(entranceProcedure));
         }
     }
 }

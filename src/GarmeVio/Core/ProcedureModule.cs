@@ -16,10 +16,6 @@ namespace GarmeVio.Core
     /// </summary>
     public abstract class ProcedureBase : IProcedure, IFsmState<IProcedure>
     {
-        protected internal virtual void OnInit(IFsm<IProcedure> procedureOwner)
-        {
-        }
-
         protected internal virtual void OnEnter(IFsm<IProcedure> procedureOwner)
         {
         }
@@ -35,11 +31,6 @@ namespace GarmeVio.Core
         protected void ChangeState(IFsm<IProcedure> procedureOwner, Type stateType)
         {
             procedureOwner.ChangeState(stateType);
-        }
-
-        void IFsmState<IProcedure>.OnInit(IFsm<IProcedure> fsm)
-        {
-            OnInit(fsm);
         }
 
         void IFsmState<IProcedure>.OnEnter(IFsm<IProcedure> fsm)
@@ -63,7 +54,6 @@ namespace GarmeVio.Core
     /// </summary>
     public interface IProcedureModule : IModule
     {
-        IProcedure CurrentProcedure { get; }
         void Initialize(IFsmModule fsmModule, params IProcedure[] procedures);
         void StartProcedure(Type procedureType);
     }
@@ -79,21 +69,6 @@ namespace GarmeVio.Core
         public float InitProgress
         {
             get { return initProgress; }
-        }
-
-        public string ProgressDesc
-        {
-            get { return string.Empty; }
-        }
-
-        public string ModuleName
-        {
-            get { return "流程模块"; }
-        }
-
-        public IProcedure CurrentProcedure
-        {
-            get { return procedureFsm == null ? null : procedureFsm.CurrentState; }
         }
 
         public IEnumerator Init()

@@ -19,27 +19,18 @@ namespace GarmeVio.Core
     [Serializable]
     public class StringGrid
     {
-        private string name;
-        private CsvType type;
         private List<StringGridRow> rows = new List<StringGridRow>();
         private int dataTopRow;
 
         public StringGrid(string name, CsvType type, string csvText, int headerRow)
         {
-            this.name = name;
-            this.type = type;
             dataTopRow = headerRow + 1;
             char separator = type == CsvType.Tsv ? '\t' : ',';
             string[] lines = csvText.Split(new string[] { "\r\n", "\n" }, StringSplitOptions.None);
             for (int i = 0; i < lines.Length; i++)
             {
-                rows.Add(new StringGridRow(i, lines[i].Split(separator)));
+                rows.Add(new StringGridRow(lines[i].Split(separator)));
             }
-        }
-
-        public string Name
-        {
-            get { return name; }
         }
 
         /// <summary>
@@ -62,12 +53,10 @@ namespace GarmeVio.Core
     [Serializable]
     public class StringGridRow
     {
-        private int rowIndex;
         private string[] strings;
 
-        public StringGridRow(int rowIndex, string[] strings)
+        public StringGridRow(string[] strings)
         {
-            this.rowIndex = rowIndex;
             this.strings = strings;
         }
 
@@ -88,10 +77,6 @@ namespace GarmeVio.Core
 
         public T ParseCell<T>(int index)
         {
-            if (index < 0 || index >= strings.Length)
-            {
-                throw new IndexOutOfRangeException(string.Format("Row {0} has no cell {1}", rowIndex, index));
-            }
             return (T)Convert.ChangeType(strings[index].Trim(), typeof(T), CultureInfo.InvariantCulture);
         }
     }

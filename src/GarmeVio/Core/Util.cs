@@ -123,11 +123,7 @@ namespace GarmeVio.Core
 
         public static void SaveBytes(string path, byte[] bytes)
         {
-            string directory = Path.GetDirectoryName(path);
-            if (!string.IsNullOrEmpty(directory))
-            {
-                Directory.CreateDirectory(directory);
-            }
+            Directory.CreateDirectory(Path.GetDirectoryName(path));
             File.WriteAllBytes(path, bytes);
         }
     }

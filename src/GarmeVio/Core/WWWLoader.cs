@@ -21,11 +21,6 @@ namespace GarmeVio.Core
         private int retainCount = 1;
         private float createdTime;
 
-        public string Url
-        {
-            get { return url; }
-        }
-
         public bool IsDone
         {
             get { return isDone; }
