@@ -90,6 +90,11 @@ public class UtageBundleRequest : IAssetRequest<UtageBundleRequest>
                     depLoader.completeCallback += DependonciesCompleteCallback;
                     depLoader.errorCallback += ErrorCallback;
                     depLoader.Retain();
+                    // A dependency that already finished counts as complete now.
+                    if (depLoader.IsDone)
+                    {
+                        DependonciesCompleteCallback(depLoader);
+                    }
                 }
                 else
                 {
@@ -117,6 +122,12 @@ public class UtageBundleRequest : IAssetRequest<UtageBundleRequest>
             {
                 loader.Load();
             }
+        }
+
+        // A reused main loader that already finished completes this request at once.
+        if (!isLoad && loader.IsDone)
+        {
+            RequestCompleteCallback(loader);
         }
     }
 

@@ -105,9 +105,10 @@ namespace Tests
             World.Reset();
             string assets = Launch.Assets();
             string utage = Path.Combine(assets, "StreamingAssets", "Utage", "Windows");
-            File.WriteAllText(Path.Combine(utage, "Windows"), "{\"AssetBundleManifest\": {\"story\": [\"chara\"], \"chara\": []}}");
+            File.WriteAllText(Path.Combine(utage, "Windows"), "{\"AssetBundleManifest\": {\"story\": [\"chara\"], \"extra\": [\"chara\"], \"chara\": []}}");
             File.WriteAllText(Path.Combine(utage, "story"), "{\"Story\": {\"name\": \"Story\"}}");
             File.WriteAllText(Path.Combine(utage, "chara"), "{\"Chara\": {\"name\": \"Chara\"}}");
+            File.WriteAllText(Path.Combine(utage, "extra"), "{\"Extra\": {\"name\": \"Extra\"}}");
             Launch.Run(null, assets);
             ResourceModule res = (ResourceModule)App.Instance.Get<IResourceModule>();
             string root = ResourceModule.GetDynamicStrageRoot();
@@ -124,6 +125,15 @@ namespace Tests
             done[0].LoadAsset(l => asset = l.Asset);
             Assert.Equal("Story", asset.name);
             Assert.Equal(0, chara.RetainCount);
+
+            // Finished loaders met again: the same bundles, and another bundle sharing the done dependency.
+            foreach (string name in new[] { "story", "chara", "extra" })
+            {
+                App.Instance.StartCoroutine(res.LoadUtageAsset(root + "/" + name, done.Add, Debug.LogError));
+            }
+            Assert.True(Host.RunUntil(() => done.Count == 5));
+            done[4].LoadAsset(l => asset = l.Asset);
+            Assert.Equal("Extra", asset.name);
         }
 
         private static string UI(int i)
