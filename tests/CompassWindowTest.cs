@@ -76,10 +76,15 @@ namespace Tests
             Assert.True(charm1.gameObject.activeSelf && window.GetUIObject("SpiritBtn3").activeSelf);
             Assert.False(window.GetUIObject("SpiritBtn2").activeSelf);
             Assert.Equal(Vector3.one, charm1.transform.localScale);
+            RawImage image1 = charm1.GetComponentInChildren<RawImage>();
+            Assert.Equal("2DImageFx/ExtraShaders/TiltDown", image1.material.name);
+            Assert.Equal(image1.material.name, window.GetUIObject("SpiritBtn3").GetComponentInChildren<RawImage>().material.name);
 
             charm1.onClick.Invoke();
             DestroyedEffect fx = charm1.GetComponent<DestroyedEffect>();
-            Host.RunUntil(() => false, 22);
+            Host.Frame();
+            Assert.Equal("2DImageFx/Standard/DestroyedFX", image1.material.name);
+            Host.RunUntil(() => false, 21);
             Assert.InRange(fx.Strength, 0.4f, 0.6f);
             Assert.NotNull(App.Instance.Get<IUIModule>().GetUI<CompassWindow>());
             Host.RunUntil(() => false, 30);

@@ -198,16 +198,6 @@ namespace Tests
             Assert.Equal("12", time.content.text);
             Assert.Equal(56f, row.cellSize);
 
-            SearchView search = Make<RectTransform>().gameObject.AddComponent<SearchView>();
-            ((RectTransform)search.transform).sizeDelta = new Vector2(100, 120);
-            search.title = Make<UguiNovelText>();
-            search.preview = Make<UguiNovelText>();
-            SearchData found = new SearchData { title = "Key", preview = "A rusty key" };
-            search.SetData(found);
-            Assert.Equal("Key", search.title.text);
-            Assert.Equal("A rusty key", search.preview.text);
-            Assert.Equal(120f, found.cellSize);
-
             AchievementView achievement = Make<AchievementView>();
             achievement.title = Make<Text>();
             achievement.SetData(new AchievementData { title = "First call" });

@@ -1,3 +1,4 @@
+using EnhancedUI.EnhancedScroller;
 using GarmeVio.Core;
 using UnityEngine;
 using UnityEngine.UI;
@@ -13,14 +14,21 @@ namespace Tests
         {
             World.Boot();
             SearchWindow window = World.Open<SearchWindow>(
-                "{\"keywords\": \"灵符\", \"list\": [{\"title\": \"A\", \"preview\": \"a...\"}, {\"title\": \"B\", \"preview\": \"b...\"}]}");
+                "{\"keywords\": \"灵符\", \"list\": [{\"title\": \"A\", \"preview\": \"a...\"}, {\"title\": \"B\", \"preview\": \"b...\"}, {\"title\": \"C\", \"preview\": \"c...\"}]}");
             Transform scroll = window.GetUIObject("ScrollView").transform;
             Assert.Equal("灵符", window.GetUIComponent<UguiNovelText>("Keyword").text);
-            Assert.Equal("找到2条结果", window.GetUIComponent<UguiNovelText>("Count").text);
+            Assert.Equal("找到3条结果", window.GetUIComponent<UguiNovelText>("Count").text);
             SearchView[] rows = scroll.GetComponentsInChildren<SearchView>();
-            Assert.Equal(2, rows.Length);
+            Assert.Equal(3, rows.Length);
             Assert.Equal("B", rows[1].title.text);
             Assert.Equal("b...", rows[1].preview.text);
+            // Each row is as high as the bundle's row template, so the rows follow one another.
+            float height = ((RectTransform)window.GetUIObject("SeachItem").transform).rect.height;
+            Assert.True(height > 0f);
+            for (int i = 0; i < rows.Length; i++)
+            {
+                Assert.Equal(height, window.GetCellViewSize(scroll.GetComponent<EnhancedScroller>(), i));
+            }
 
             window.GetUIComponent<Button>("CloseButton").onClick.Invoke();
             Host.Frame();
