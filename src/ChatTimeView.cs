@@ -9,9 +9,9 @@ public class ChatTimeView : CellView
     {
         this.data = data;
 
-        // Shows the part after the first ':' (for example "time:12:30" shows "12"); with no ':' it
-        // shows the whole text.
-        string[] strInfoList = data.chatData.Text.Split(new char[] {':'});
+        // Shows the text after the kind prefix (for example "time:12:30" shows "12:30"); with no ':'
+        // it shows the whole text.
+        string[] strInfoList = data.chatData.Text.Split(new char[] {':'}, 2);
         if (strInfoList.Length > 1)
         {
             content.text = strInfoList[1];

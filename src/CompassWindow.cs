@@ -144,13 +144,12 @@ public class CompassWindow : GarmeVio.Core.UIWindowBase
             int index = ResourceModule.engine.Param.GetParameterInt(UIAsset.paramJson);
             spirtit = index.ToString();
         }
-        // The target is taken within 50 degrees either side of the starting heading, with each
-        // bound wrapped back into 0..360.
+        // The target is taken within 50 degrees either side of the starting heading, then wrapped
+        // back into 0..360.
         float max = tth + 50f;
-        max = (max > 360) ? max - 360 : max;
         float min = tth - 50f;
-        min = (min < 0) ? 360 + min : min;
         radians = Random.Range(min, max);
+        radians = (radians > 360) ? radians - 360 : (radians < 0) ? 360 + radians : radians;
 
         interval = 5f;
 

@@ -72,6 +72,9 @@ namespace Tests
             }
             Type[] kinds = { typeof(FirstData), typeof(TheirsChatMessageData), typeof(MineChatMessageData), typeof(ChatTimeData), typeof(EndData), typeof(ContentData) };
             Assert.Equal(kinds, s.Chat.multipleScroll.Data.ConvertAll(row => row.GetType()));
+            // The time row shows what follows its kind, as high as its text and padding.
+            Assert.Equal("12:30", ChatScene.View(s.Chat.multipleScroll, 3).content.text);
+            Assert.Equal(56f, s.Chat.multipleScroll.Data[3].cellSize);
             Assert.Equal(new[] { "end:", "plain" }, s.Engine.ChatDataManager.ChatList.ConvertAll(data => data.Text));
 
             s.Chat.isSubtract = true;

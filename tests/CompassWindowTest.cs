@@ -48,20 +48,13 @@ namespace Tests
             Assert.False(tip.activeSelf);
             Assert.True(PlayerPrefs.HasKey("CompassTip"));
 
-            // Half a second held gives 25 degrees; the needle follows, and the hint fades in 5 s later.
-            Host.RunUntil(() => false, 15);
-            left.OnPointerUp(null);
-            CanvasGroup hint = window.GetUIComponent<CanvasGroup>("Hint");
-            Host.RunUntil(() => false, 130);
-            Assert.Equal(0f, hint.alpha);
-            Host.RunUntil(() => false, 60);
-            Assert.Equal(1f, hint.alpha);
-            Assert.Equal(25f, pointer.localEulerAngles.z, 0);
-
-            // The hidden heading lies 50 to 310 degrees away.
-            right.OnPointerDown(null);
+            // The hidden heading lies within 50 degrees either side of the start, 360 without a gyroscope:
+            // at 50 degrees a second, 55 degrees to the left and 110 back to the right pass it.
             GameObject panel = window.GetUIObject("Panel");
-            Assert.True(Host.RunUntil(() => panel.activeSelf, 250));
+            Host.RunUntil(() => panel.activeSelf, 33);
+            left.OnPointerUp(null);
+            right.OnPointerDown(null);
+            Assert.True(Host.RunUntil(() => panel.activeSelf, 66));
             right.OnPointerUp(null);
             Assert.Contains("Log: Handheld.Vibrate", World.Logs);
             Assert.True(window.GetUIObject("Light").activeSelf);
@@ -106,22 +99,31 @@ namespace Tests
         {
             World.Boot();
             Host.SupportsGyroscope = true;
-            PlayerPrefs.SetInt("CompassTip", 1);
             UICamera();
             ResourceModule.engine.Param.SetParameter("charm", 2);
+            // Facing 2.5 degrees, the needle starts at 20: the hidden heading lies within 330 to 70.
+            Host.CompassHeading = 2.5f;
             CompassWindow window = World.Open<CompassWindow>("charm");
             Assert.Equal(0, PlayerPrefs.GetInt("CompassMode"));
             Assert.True(window.GetUIComponent<Toggle>("GyroToggle").isOn);
             Assert.False(window.GetUIObject("Left").activeSelf);
 
-            Host.CompassHeading = 5f;
-            Host.RunUntil(() => false, 150);
-            Assert.Equal(40f, window.GetUIObject("Pointer").transform.localEulerAngles.z, 0);
+            // Turned far from it while the tip is up, the needle rests at 192 and the hint fades in 5 s
+            // after the last move.
+            Host.CompassHeading = 24f;
+            window.GetUIComponent<Button>("Tip").onClick.Invoke();
+            CanvasGroup hint = window.GetUIComponent<CanvasGroup>("Hint");
+            Host.RunUntil(() => false, 130);
+            Assert.Equal(192f, window.GetUIObject("Pointer").transform.localEulerAngles.z, 0);
+            Assert.Equal(0f, hint.alpha);
+            Host.RunUntil(() => false, 80);
+            Assert.Equal(1f, hint.alpha);
 
+            // Swept two degrees a frame from 325 through north to 75, the needle passes it.
             GameObject panel = window.GetUIObject("Panel");
-            for (int i = 0; i < 160 && !panel.activeSelf; i++)
+            for (int needle = -35; needle <= 75 && !panel.activeSelf; needle += 2)
             {
-                Host.CompassHeading = 5f + i * 0.25f;
+                Host.CompassHeading = (needle + 360) % 360 / 8f;
                 Host.Frame();
             }
             Assert.True(panel.activeSelf);

@@ -67,8 +67,9 @@ namespace Tests
             target.position = new Vector3(1, 0, 0);
             Host.Frame();
             Assert.Equal(1f, a.grp.alpha);
-            bar.SetColor("a", Color.red);
+            Assert.True(bar.SetColor("a", Color.red));
             Assert.Equal(Color.red, a.obj.GetComponent<Text>().color);
+            Assert.False(bar.SetColor("c", Color.red));
 
             Assert.True(bar.Remove("a"));
             Assert.False(bar.Remove("a"));
@@ -188,15 +189,6 @@ namespace Tests
             cell.content = Make<UguiNovelText>();
             cell.SetData(row);
             Assert.Equal("time:12:30", cell.content.text);
-
-            ChatTimeView time = Make<RectTransform>().gameObject.AddComponent<ChatTimeView>();
-            time.content = Make<UguiNovelText>();
-            time.textRectTransform = Make<RectTransform>();
-            time.textRectTransform.sizeDelta = new Vector2(100, 40);
-            time.textBuffer = new RectOffset(0, 0, 8, 8);
-            time.SetData(row);
-            Assert.Equal("12", time.content.text);
-            Assert.Equal(56f, row.cellSize);
 
             AchievementView achievement = Make<AchievementView>();
             achievement.title = Make<Text>();

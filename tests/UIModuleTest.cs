@@ -53,6 +53,11 @@ namespace Tests
             ui.OpenUIAsync("ProbeWindow", null, w => repeated = w == null);
             Assert.True(repeated);
             Assert.Contains("Error: Repeat open:[ProbeWindow]", World.Logs);
+            // An unknown name ends its open the same way and leaves the module free for the next.
+            bool unknown = false;
+            ui.OpenUIAsync("NoWindow", null, w => unknown = w == null);
+            Assert.True(unknown);
+            Assert.Contains("Error: Not Find Assetbundle:ui/nowindow.prefab.bytes", World.Logs);
             Host.RunUntil(() => false, 13);
             Assert.False(window.started);
             Assert.True(Host.RunUntil(() => window.started, 4));

@@ -132,6 +132,7 @@ public class CompassBar : MonoBehaviour {
         Waypoint waypoint = null;
         if (waypoints.TryGetValue(key, out waypoint)) {
             waypoint.obj.GetComponent<Text>().color = color;
+            return true;
         }
         return false;
     }

@@ -254,7 +254,7 @@ namespace GarmeVio.Core
             // Example: "UI/ShopWindow.prefab" becomes "ui/shopwindow.prefab".
             uiPath = uiPath.ToLower();
             var resourceManager = App.Instance.Get<IResourceModule>();
-            resourceManager.Load(uiPath, (loader) =>
+            var request = resourceManager.Load(uiPath, (loader) =>
             {
                             loader.LoadAsset((l) =>
                             {
@@ -271,6 +271,13 @@ namespace GarmeVio.Core
                                     callback(temp);
                             });
             });
+            // No bundle of that name: the open ends here, as a repeat open does.
+            if (request == null)
+            {
+                isLoading = false;
+                if (callback != null)
+                    callback(null);
+            }
         }
 
         /// <summary>
