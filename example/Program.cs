@@ -69,6 +69,6 @@ public static class Program
                 return assets;
             }
         }
-        return Host.AssetsPath;
+        return null;
     }
 }

@@ -90,7 +90,7 @@ namespace UnityEngine
         }
     }
 
-    // A bundle file is a JSON object whose keys are its asset names (see DESIGN.md); GameObject assets are templates.
+    // A bundle file is a JSON object whose keys are its asset names; GameObject assets are templates.
     public class AssetBundle : Object
     {
         private readonly JsonElement assets;

@@ -59,11 +59,6 @@ namespace UnityEngine
         {
             return owner.GetComponentInParent<T>();
         }
-
-        public void SendMessage(string methodName, object value = null)
-        {
-            owner.SendMessage(methodName, value);
-        }
     }
 
     public class Behaviour : Component

@@ -15,7 +15,6 @@ namespace UnityEngine
         internal static readonly List<Coroutine> coroutines = new List<Coroutine>();
         internal static bool buildingTemplate;
         private static readonly Dictionary<string, MethodInfo> methods = new Dictionary<string, MethodInfo>();
-        private static string assetsPath;
         private static string persistentPath;
 
         // Scene name -> what the scene holds: objects made while it runs belong to that scene.
@@ -23,25 +22,7 @@ namespace UnityEngine
         public static bool SupportsGyroscope;
         public static float CompassHeading;
 
-        public static string AssetsPath
-        {
-            get
-            {
-                if (assetsPath == null)
-                {
-                    for (DirectoryInfo dir = new DirectoryInfo(Directory.GetCurrentDirectory()); dir != null; dir = dir.Parent)
-                    {
-                        if (Directory.Exists(Path.Combine(dir.FullName, "Assets")))
-                        {
-                            assetsPath = Path.Combine(dir.FullName, "Assets").Replace('\\', '/');
-                            break;
-                        }
-                    }
-                }
-                return assetsPath;
-            }
-            set { assetsPath = value; }
-        }
+        public static string AssetsPath;
 
         public static string PersistentPath
         {
@@ -184,7 +165,7 @@ namespace UnityEngine
         {
             foreach (RequireComponent require in type.GetCustomAttributes(typeof(RequireComponent), true))
             {
-                if (require.m_Type0 == needed || require.m_Type1 == needed)
+                if (require.m_Type0 == needed)
                 {
                     return true;
                 }

@@ -11,8 +11,6 @@ namespace Utage
         Arg1,
         Arg2,
         Arg3,
-        Arg4,
-        Arg5,
         Arg6,
         Text,
         PageCtrl,

@@ -291,7 +291,6 @@ namespace Utage
         {
             Default,
             Show,
-            Hide,
         }
 
         public StatusType Status { get; set; }
@@ -327,8 +326,5 @@ namespace Utage
 
     public interface IBinaryIO
     {
-        string SaveKey { get; }
-        void OnWrite(BinaryWriter writer);
-        void OnRead(BinaryReader reader);
     }
 }

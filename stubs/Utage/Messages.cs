@@ -177,21 +177,11 @@ namespace Utage
 
     public class AdvCharacterSettingData
     {
-        public AdvCharacterSettingData(string iconFileName)
-        {
-            Icon = new AdvCharacterIcon(new AssetFile(iconFileName));
-        }
-
         public AdvCharacterIcon Icon { get; private set; }
     }
 
     public class AdvCharacterIcon
     {
-        public AdvCharacterIcon(AssetFile file)
-        {
-            File = file;
-        }
-
         public AssetFile File { get; private set; }
     }
 

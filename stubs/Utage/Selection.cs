@@ -13,7 +13,6 @@ namespace Utage
         {
             Label = jumpLabel;
             Text = text;
-            Exp = exp;
             PrefabName = prefabName;
             X = x;
             Y = y;
@@ -24,12 +23,10 @@ namespace Utage
         {
             Label = jumpLabel;
             Text = spriteName;
-            Exp = exp;
         }
 
         public string Label { get; private set; }
         public string Text { get; private set; }
-        public ExpressionParser Exp { get; private set; }
         public string PrefabName { get; private set; }
         public float? X { get; private set; }
         public float? Y { get; private set; }
@@ -130,44 +127,27 @@ namespace Utage
 
         protected virtual void Awake()
         {
-            SelectionManager.OnClear.AddListener(OnClear);
-            SelectionManager.OnBeginShow.AddListener(OnBeginShow);
-            SelectionManager.OnBeginWaitInput.AddListener(OnBeginWaitInput);
         }
 
         public virtual void Open()
         {
-            gameObject.SetActive(true);
         }
 
         public virtual void Close()
         {
-            gameObject.SetActive(false);
         }
 
         protected virtual void ClearAll()
         {
-            foreach (GameObject item in items)
-            {
-                Destroy(item);
-            }
-            items.Clear();
         }
 
         protected virtual void CreateItems()
         {
-            ClearAll();
-            for (int i = 0; i < SelectionManager.Selections.Count; ++i)
-            {
-                GameObject go = Instantiate(GetPrefab(SelectionManager.Selections[i]), transform, false);
-                items.Add(go);
-                CallbackCreateItem(go, i);
-            }
         }
 
         protected virtual GameObject GetPrefab(AdvSelection selectionData)
         {
-            return prefabList.Count > 0 ? prefabList[0] : null;
+            return null;
         }
 
         protected virtual void CallbackCreateItem(GameObject go, int index)
@@ -176,17 +156,14 @@ namespace Utage
 
         protected virtual void OnTap(AdvUguiSelection item)
         {
-            SelectionManager.Select(item.Data);
         }
 
         public virtual void OnClear(AdvSelectionManager manager)
         {
-            ClearAll();
         }
 
         public virtual void OnBeginShow(AdvSelectionManager manager)
         {
-            CreateItems();
         }
 
         public virtual void OnBeginWaitInput(AdvSelectionManager manager)
