@@ -57,7 +57,7 @@ public class MultipleScroll : MonoBehaviour, IEnhancedScrollerDelegate
     {
         foreach (CellView cellView in cellViews)
         {
-            if (cellView != null && cellView.active && cellView.dataIndex < data.Count)
+            if (cellView.active)
             {
                 cellView.gameObject.SetActive(data[cellView.dataIndex].isShow);
             }
@@ -119,8 +119,7 @@ public class MultipleScroll : MonoBehaviour, IEnhancedScrollerDelegate
         {
             return row.cellSize;
         }
-        RectTransform rectTransform = GetPrefab(row).transform as RectTransform;
-        return rectTransform != null ? rectTransform.rect.height : 0f;
+        return ((RectTransform)GetPrefab(row).transform).rect.height;
     }
 
     public EnhancedScrollerCellView GetCellView(EnhancedScroller scroller, int dataIndex, int cellIndex)

@@ -57,7 +57,7 @@ namespace Tests
             Host.Frame();
             Assert.Equal(0, engine.Param.GetParameterInt("tries"));
             Assert.True(engine.UiManager.IsInputTrigCustom);
-            Assert.Null(App.Instance.Get<IUIModule>().GetUI<CodeLockWindow>());
+            Assert.Null(World.UI.GetUI<CodeLockWindow>());
 
             // Reopened from the pool, with the buttons wired once again.
             engine.UiManager.IsInputTrigCustom = false;
@@ -69,7 +69,7 @@ namespace Tests
             Host.Frame();
             Assert.Equal(3, engine.Param.GetParameterInt("tries"));
             Assert.True(engine.UiManager.IsInputTrigCustom);
-            Assert.Null(App.Instance.Get<IUIModule>().GetUI<CodeLockWindow>());
+            Assert.Null(World.UI.GetUI<CodeLockWindow>());
         }
     }
 }

@@ -79,13 +79,13 @@ namespace Tests
             Assert.Equal("2DImageFx/Standard/DestroyedFX", image1.material.name);
             Host.RunUntil(() => false, 21);
             Assert.InRange(fx.Strength, 0.4f, 0.6f);
-            Assert.NotNull(App.Instance.Get<IUIModule>().GetUI<CompassWindow>());
+            Assert.NotNull(World.UI.GetUI<CompassWindow>());
             Host.RunUntil(() => false, 30);
             Assert.Equal(1f, fx.Strength);
             Assert.True(aura == null);
             Assert.Equal(1, engine.Param.GetParameterInt("charm"));
             Assert.True(engine.UiManager.IsInputTrigCustom);
-            Assert.Null(App.Instance.Get<IUIModule>().GetUI<CompassWindow>());
+            Assert.Null(World.UI.GetUI<CompassWindow>());
 
             // The second visit keeps the saved mode, gyroscope or not, and shows no tip.
             Host.SupportsGyroscope = true;

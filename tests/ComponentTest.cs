@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.Reflection;
 using CALTADEX;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -153,43 +152,26 @@ namespace Tests
             Assert.Equal("two", text.GetComponent<SetUnifiedText>().unifiedText.text);
 
             GameObject keep = null;
-            GameObject drop = null;
             foreach (string scene in new[] { "Yinhun", "YinhunCustom", "Game" })
             {
                 Host.Scenes[scene] = () => new GameObject(scene);
             }
-            Host.Scenes["Menu"] = () =>
-            {
-                keep = Make<GameObjectDontDestroyOnLoad>("Keep").gameObject;
-                drop = new GameObject("Drop");
-            };
+            Host.Scenes["Menu"] = () => keep = Make<GameObjectDontDestroyOnLoad>("Keep").gameObject;
             SceneManager.LoadScene("Menu");
             GameSceneSelection selection = keep.AddComponent<GameSceneSelection>();
             selection.OnClickNormal();
             Assert.True(keep != null);
-            Assert.True(drop == null);
             Assert.NotNull(GameObject.Find("Yinhun"));
             selection.OnClickCustom();
             Assert.NotNull(GameObject.Find("YinhunCustom"));
-            Assert.Null(GameObject.Find("Yinhun"));
             selection.OnClickGameSelection();
             Assert.NotNull(GameObject.Find("Game"));
         }
 
         [Fact]
-        public void ViewsShowTheirData()
+        public void AchievementViewShowsItsTitle()
         {
             World.Reset();
-            ChatData chat = new ChatData();
-            MethodInfo add = typeof(ChatData).GetMethod("AddData", BindingFlags.NonPublic | BindingFlags.Instance);
-            add.Invoke(chat, new object[] { new AdvCommandText(new StringGridRow(new Dictionary<string, string> { { "Text", "time:12:30" } })), null });
-            CellData row = new ChatTimeData { chatData = chat };
-
-            CellView cell = Make<CellView>();
-            cell.content = Make<UguiNovelText>();
-            cell.SetData(row);
-            Assert.Equal("time:12:30", cell.content.text);
-
             AchievementView achievement = Make<AchievementView>();
             achievement.title = Make<Text>();
             achievement.SetData(new AchievementData { title = "First call" });

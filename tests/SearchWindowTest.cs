@@ -33,7 +33,7 @@ namespace Tests
             window.GetUIComponent<Button>("CloseButton").onClick.Invoke();
             Host.Frame();
             Assert.True(ResourceModule.engine.UiManager.IsInputTrigCustom);
-            Assert.Null(App.Instance.Get<IUIModule>().GetUI<SearchWindow>());
+            Assert.Null(World.UI.GetUI<SearchWindow>());
 
             // Reopened from the pool with JSON that does not parse: the old rows are gone.
             window = World.Open<SearchWindow>("{\"keywords\": ");

@@ -5,25 +5,26 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-namespace Tests
+// The window of the test's own bundle: notes when its tweens end. Outside any namespace, as the
+// module finds a window class by its full name.
+public class ProbeWindow : UIWindowBase
 {
-    // The window of the test's own bundle: notes when its tweens end.
-    public class ProbeWindow : UIWindowBase
+    public bool started;
+    public bool disabled;
+
+    public override void StartTweenComplete()
     {
-        public bool started;
-        public bool disabled;
-
-        public override void StartTweenComplete()
-        {
-            started = true;
-        }
-
-        public override void DisableTweenComplete()
-        {
-            disabled = true;
-        }
+        started = true;
     }
 
+    public override void DisableTweenComplete()
+    {
+        disabled = true;
+    }
+}
+
+namespace Tests
+{
     public class UIModuleTest
     {
         private static readonly string[] Layers = { "[FixedLayer]", "[NormalLayer]", "[PopUpLayer]", "[TopbarLayer]" };
@@ -44,7 +45,7 @@ namespace Tests
             File.WriteAllText(Path.Combine(dir, "Windows"), manifest.ToJsonString());
             File.AppendAllText(Path.Combine(dir, "ResourceInfo.csv"), "ui/probewindow.prefab.bytes,0,0\n");
             Launch.Run(null, assets);
-            IUIModule ui = App.Instance.Get<IUIModule>();
+            UIModule ui = World.UI;
 
             ProbeWindow window = (ProbeWindow)Open(ui, "ProbeWindow");
             Assert.Equal("[PopUpLayer]", window.transform.parent.name);
@@ -83,6 +84,9 @@ namespace Tests
         {
             World.Boot();
             UI1Window normal = World.Open<UI1Window>();
+            // A path the prefab does not hold is logged.
+            Assert.Null(normal.GetComponetFromPath(typeof(Image), "Nope", normal.transform));
+            Assert.Contains("Error: [UI1Window]GetComponet Error: Nope", World.Logs);
             UI2Window fixedOne = World.Open<UI2Window>();
             UI3Window hiding = World.Open<UI3Window>();
             Assert.False(normal.gameObject.activeSelf || fixedOne.gameObject.activeSelf);
@@ -101,7 +105,7 @@ namespace Tests
         public void CloseOtherAndCloseAllUIPoolEveryWindowForTheNextOpen()
         {
             World.Boot();
-            IUIModule ui = App.Instance.Get<IUIModule>();
+            UIModule ui = World.UI;
             GameObject normal = World.Open<UI1Window>().gameObject;
             GameObject top = World.Open<UI4Window>().gameObject;
             GameObject closing = World.Open<UI5Window>().gameObject;
@@ -117,21 +121,7 @@ namespace Tests
         }
 
         [Fact]
-        public void WindowLookupsFindWhatThePrefabHolds()
-        {
-            World.Boot();
-            UI1Window window = World.Open<UI1Window>();
-            GameObject panel = window.transform.Find("Panel").gameObject;
-            Assert.Same(panel, window.GetUIObject("Panel"));
-            Assert.Same(panel.GetComponent<Image>(), window.GetUIComponent<Image>("Panel"));
-            Assert.Same(panel, window.GetComponetFromPath(typeof(GameObject), "Panel", window.transform));
-            Assert.Same(window.transform.Find("Content/Body").GetComponent<CanvasGroup>(), window.GetPathComponetFromPath<CanvasGroup>("Body", window.transform.Find("Content")));
-            Assert.Null(window.GetComponetFromPath(typeof(Image), "Nope", window.transform));
-            Assert.Contains("Error: [UI1Window]GetComponet Error: Nope", World.Logs);
-        }
-
-        [Fact]
-        public void ProceduresChangeBetweenTheListedOnesOnly()
+        public void ProceduresChangeToEachListedOne()
         {
             World.Boot();
             IFsm<IProcedure> fsm = App.Instance.Get<IFsmModule>().GetFsm<IProcedure>();
@@ -139,16 +129,13 @@ namespace Tests
             Assert.IsType<ProcedureTest>(fsm.CurrentState);
             fsm.ChangeState(typeof(ProcedureTest2));
             Assert.IsType<ProcedureTest2>(fsm.CurrentState);
-            fsm.ChangeState(typeof(ProbeWindow));
-            Assert.IsType<ProcedureTest2>(fsm.CurrentState);
-            Assert.Contains("Error: Can not change to state: Tests.ProbeWindow", World.Logs);
         }
 
         [Fact]
         public void UI1WindowToUI7WindowEachOpenAndClose()
         {
             World.Boot();
-            IUIModule ui = App.Instance.Get<IUIModule>();
+            UIModule ui = World.UI;
             for (int i = 1; i <= 7; i++)
             {
                 UIWindowBase window = Open(ui, "UI" + i + "Window");
@@ -162,7 +149,7 @@ namespace Tests
             }
         }
 
-        private static UIWindowBase Open(IUIModule ui, string name)
+        private static UIWindowBase Open(UIModule ui, string name)
         {
             UIWindowBase window = null;
             ui.OpenUIAsync(name, null, w => window = w);

@@ -62,10 +62,16 @@ namespace Tests
             return App.Instance;
         }
 
+        // The UI module the game binds.
+        public static UIModule UI
+        {
+            get { return (UIModule)App.Instance.Get<IUIModule>(); }
+        }
+
         public static T Open<T>(string param = null) where T : UIWindowBase
         {
             UIWindowBase window = null;
-            App.Instance.Get<IUIModule>().OpenUIAsync(typeof(T).Name, param, ui => window = ui);
+            UI.OpenUIAsync(typeof(T).Name, param, ui => window = ui);
             Assert.True(Host.RunUntil(() => window != null), string.Join("\n", Logs));
             Host.Frame();
             return (T)window;

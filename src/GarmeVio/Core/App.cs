@@ -119,13 +119,12 @@ namespace GarmeVio.Core
             {
                 total += moduleList[i].InitProgress;
             }
-            progress = moduleList.Count > 0 ? total / moduleList.Count : 1f;
+            progress = total / moduleList.Count;
         }
 
         private static int GetPriority(IModule module)
         {
-            MethodInfo init = module.GetType().GetMethod("Init", Type.EmptyTypes);
-            PriorityAttribute attribute = init == null ? null : init.GetCustomAttribute<PriorityAttribute>();
+            PriorityAttribute attribute = module.GetType().GetMethod("Init", Type.EmptyTypes).GetCustomAttribute<PriorityAttribute>();
             return attribute == null ? int.MaxValue : attribute.Priority;
         }
     }

@@ -12,21 +12,9 @@ namespace GarmeVio.Core
         private List<ILoader> dependencies = new List<ILoader>();
         private bool isLoad;
         private bool isDone;
-        private bool released;
-        private string error;
         private int waitNum;
         private LoadCompleteCallback<BundleRequest> completeCallback;
         private LoadErrorCallback errorCallback;
-
-        public bool IsDone
-        {
-            get { return isDone; }
-        }
-
-        public string Error
-        {
-            get { return error; }
-        }
 
         public void Load(string name, RequestOption option, LoadCompleteCallback<BundleRequest> callback = null,
             LoadErrorCallback errorCallback = null)
@@ -64,15 +52,11 @@ namespace GarmeVio.Core
             {
                 // Once the asset is out, this request no longer holds its bundles; unused ones
                 // are unloaded by ResourceModule.Update.
-                if (!released)
+                for (int i = 0; i < dependencies.Count; i++)
                 {
-                    released = true;
-                    for (int i = 0; i < dependencies.Count; i++)
-                    {
-                        dependencies[i].Release();
-                    }
-                    loader.Release();
+                    dependencies[i].Release();
                 }
+                loader.Release();
                 if (callback != null)
                 {
                     callback(l);
@@ -131,10 +115,6 @@ namespace GarmeVio.Core
         private void RequestCompleteCallback(ILoader mainLoader)
         {
             mainLoader.completeCallback -= RequestCompleteCallback;
-            if (isDone)
-            {
-                return;
-            }
             isDone = true;
             if (completeCallback != null)
             {
@@ -150,7 +130,6 @@ namespace GarmeVio.Core
                 return;
             }
             isDone = true;
-            error = message;
             if (errorCallback != null)
             {
                 errorCallback(errorLoader, message);

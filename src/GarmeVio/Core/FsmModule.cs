@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using UnityEngine;
 
 namespace GarmeVio.Core
 {
@@ -37,7 +36,6 @@ namespace GarmeVio.Core
     internal abstract class FsmBase
     {
         public abstract void Update();
-        public abstract void Shutdown();
     }
 
     internal class Fsm<T> : FsmBase, IFsm<T> where T : class
@@ -60,31 +58,14 @@ namespace GarmeVio.Core
 
         public void Start(Type stateType)
         {
-            if (currentState != null)
-            {
-                Debug.LogError("Fsm is already running: " + typeof(T).Name);
-                return;
-            }
-            T state;
-            if (!states.TryGetValue(stateType, out state))
-            {
-                Debug.LogError("Not find state: " + stateType);
-                return;
-            }
-            currentState = state;
+            currentState = states[stateType];
             ((IFsmState<T>)currentState).OnEnter(this);
         }
 
         public void ChangeState(Type stateType)
         {
-            T state;
-            if (currentState == null || !states.TryGetValue(stateType, out state))
-            {
-                Debug.LogError("Can not change to state: " + stateType);
-                return;
-            }
             ((IFsmState<T>)currentState).OnLeave(this, false);
-            currentState = state;
+            currentState = states[stateType];
             ((IFsmState<T>)currentState).OnEnter(this);
         }
 
@@ -93,16 +74,6 @@ namespace GarmeVio.Core
             if (currentState != null)
             {
                 ((IFsmState<T>)currentState).OnUpdate(this);
-            }
-        }
-
-        public override void Shutdown()
-        {
-            if (currentState != null)
-            {
-                T state = currentState;
-                currentState = null;
-                ((IFsmState<T>)state).OnLeave(this, true);
             }
         }
     }
@@ -144,20 +115,10 @@ namespace GarmeVio.Core
 
         public void Disable()
         {
-            foreach (FsmBase fsm in fsms.Values)
-            {
-                fsm.Shutdown();
-            }
-            fsms.Clear();
         }
 
         public IFsm<T> CreateFsm<T>(params T[] states) where T : class
         {
-            FsmBase old;
-            if (fsms.TryGetValue(typeof(T), out old))
-            {
-                old.Shutdown();
-            }
             Fsm<T> fsm = new Fsm<T>(states);
             fsms[typeof(T)] = fsm;
             return fsm;

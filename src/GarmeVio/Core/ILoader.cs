@@ -41,9 +41,5 @@ namespace GarmeVio.Core
     /// </summary>
     public interface IAssetRequest<T>
     {
-        bool IsDone { get; }
-        string Error { get; }
-        void Load(string name, RequestOption option, LoadCompleteCallback<T> callback = null, LoadErrorCallback errorCallback = null);
-        void LoadAsset(LoadAssetCompleteCallback callback);
     }
 }

@@ -1,5 +1,3 @@
-using System;
-
 namespace GarmeVio.Core
 {
     /// <summary>
@@ -7,13 +5,7 @@ namespace GarmeVio.Core
     /// </summary>
     public interface IUIModule : IModule
     {
-        void OpenUIAsync<T>(string paramJson, Action<UIWindowBase> callback = null) where T : UIWindowBase;
-        void OpenUIAsync(string uiName, string paramJson = null, Action<UIWindowBase> callback = null);
-        void CloseUI<T>() where T : UIWindowBase;
         void CloseUI(string uiName);
-        void CloseAllUI();
-        UIWindowBase GetUI<T>() where T : UIWindowBase;
-        UIWindowBase GetUI(string uiName);
     }
 
     /// <summary>

@@ -1,6 +1,5 @@
 using System;
 using System.Collections;
-using UnityEngine;
 
 namespace GarmeVio.Core
 {
@@ -96,11 +95,6 @@ namespace GarmeVio.Core
 
         public void StartProcedure(Type procedureType)
         {
-            if (procedureFsm == null)
-            {
-                Debug.LogError("Procedure module is not initialized!");
-                return;
-            }
             procedureFsm.Start(procedureType);
         }
     }

@@ -9,8 +9,7 @@ namespace GarmeVio.Core
     /// </summary>
     public enum CsvType
     {
-        Csv,
-        Tsv
+        Csv
     }
 
     /// <summary>
@@ -25,11 +24,10 @@ namespace GarmeVio.Core
         public StringGrid(string name, CsvType type, string csvText, int headerRow)
         {
             dataTopRow = headerRow + 1;
-            char separator = type == CsvType.Tsv ? '\t' : ',';
             string[] lines = csvText.Split(new string[] { "\r\n", "\n" }, StringSplitOptions.None);
             for (int i = 0; i < lines.Length; i++)
             {
-                rows.Add(new StringGridRow(lines[i].Split(separator)));
+                rows.Add(new StringGridRow(lines[i].Split(',')));
             }
         }
 

@@ -10,7 +10,7 @@ namespace GarmeVio.Core
     public static class Util
     {
         /// <summary>
-        /// Finds a type in the loaded assemblies by full name, or else by simple name.
+        /// Finds a type in the loaded assemblies by full name.
         /// </summary>
         public static Type GetType(string typeName)
         {
@@ -21,25 +21,6 @@ namespace GarmeVio.Core
                 if (type != null)
                 {
                     return type;
-                }
-            }
-            for (int i = 0; i < assemblies.Length; i++)
-            {
-                Type[] types;
-                try
-                {
-                    types = assemblies[i].GetTypes();
-                }
-                catch (ReflectionTypeLoadException e)
-                {
-                    types = e.Types;
-                }
-                for (int j = 0; j < types.Length; j++)
-                {
-                    if (types[j] != null && types[j].Name == typeName)
-                    {
-                        return types[j];
-                    }
                 }
             }
             return null;

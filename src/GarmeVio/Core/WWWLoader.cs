@@ -56,15 +56,12 @@ namespace GarmeVio.Core
 
         public void Load()
         {
-            if (www == null && !isDone)
-            {
-                App.Instance.StartCoroutine(LoadAsync());
-            }
+            App.Instance.StartCoroutine(LoadAsync());
         }
 
         public void LoadAsset(LoadAssetCompleteCallback callback)
         {
-            if (asset == null && www != null && string.IsNullOrEmpty(www.error))
+            if (asset == null && www != null)
             {
                 assetBundle = www.assetBundle;
                 if (assetBundle != null)
@@ -120,11 +117,6 @@ namespace GarmeVio.Core
             WWW request = new WWW(url);
             www = request;
             yield return request;
-            if (www != request)
-            {
-                // Unloaded while downloading.
-                yield break;
-            }
             isDone = true;
             if (!string.IsNullOrEmpty(request.error))
             {
