@@ -66,9 +66,10 @@ namespace Tests
             target.position = new Vector3(1, 0, 0);
             Host.Frame();
             Assert.Equal(1f, a.grp.alpha);
-            Assert.True(bar.SetColor("a", Color.red));
-            Assert.Equal(Color.red, a.obj.GetComponent<Text>().color);
-            Assert.False(bar.SetColor("c", Color.red));
+            Color red = new Color(1f, 0f, 0f);
+            Assert.True(bar.SetColor("a", red));
+            Assert.Equal(red, a.obj.GetComponent<Text>().color);
+            Assert.False(bar.SetColor("c", red));
 
             Assert.True(bar.Remove("a"));
             Assert.False(bar.Remove("a"));

@@ -74,7 +74,6 @@ namespace UnityEngine
 
         public static Vector3 operator +(Vector3 a, Vector3 b) { return new Vector3(a.x + b.x, a.y + b.y, a.z + b.z); }
         public static Vector3 operator -(Vector3 a, Vector3 b) { return new Vector3(a.x - b.x, a.y - b.y, a.z - b.z); }
-        public static Vector3 operator -(Vector3 a) { return new Vector3(-a.x, -a.y, -a.z); }
         public static Vector3 operator *(Vector3 a, float d) { return new Vector3(a.x * d, a.y * d, a.z * d); }
         public static Vector3 operator *(float d, Vector3 a) { return new Vector3(a.x * d, a.y * d, a.z * d); }
         public static Vector3 operator /(Vector3 a, float d) { return new Vector3(a.x / d, a.y / d, a.z / d); }
@@ -226,7 +225,6 @@ namespace UnityEngine
         }
 
         public static Color white { get { return new Color(1f, 1f, 1f, 1f); } }
-        public static Color red { get { return new Color(1f, 0f, 0f, 1f); } }
     }
 
     public static class Mathf
@@ -298,10 +296,6 @@ namespace UnityEngine
         public int top;
         public int bottom;
 
-        public RectOffset()
-        {
-        }
-
         public RectOffset(int left, int right, int top, int bottom)
         {
             this.left = left;
@@ -347,10 +341,6 @@ namespace UnityEngine
         public WrapMode preWrapMode = WrapMode.Clamp;
         public WrapMode postWrapMode = WrapMode.Clamp;
 
-        public AnimationCurve()
-        {
-        }
-
         public AnimationCurve(params Keyframe[] keys)
         {
             this.keys = keys;
@@ -364,11 +354,6 @@ namespace UnityEngine
                 m_Keys = (Keyframe[])value.Clone();
                 Array.Sort(m_Keys, (a, b) => a.time.CompareTo(b.time));
             }
-        }
-
-        public int length
-        {
-            get { return m_Keys.Length; }
         }
 
         public float Evaluate(float time)

@@ -13,7 +13,6 @@ namespace Utage
         void OnInit(AdvMessageWindowManager windowManager);
         void OnChangeCurrent(bool isCurrent);
         void OnChangeActive(bool isActive);
-        void OnReset();
         void OnTextChanged(AdvMessageWindow window);
     }
 

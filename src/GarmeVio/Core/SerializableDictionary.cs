@@ -85,10 +85,5 @@ namespace GarmeVio.Core
             Key = key;
             this.grid = grid;
         }
-
-        public StringGrid Grid
-        {
-            get { return grid; }
-        }
     }
 }
