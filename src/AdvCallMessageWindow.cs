@@ -74,7 +74,7 @@ public class AdvCallMessageWindow : MonoBehaviour, IAdvMessageWindow
             multipleScroll.Clear();
             // Rebuilds from the full call list each time this window becomes current, so rows are
             // never appended twice.
-            foreach (ChatData data in engine.CallDataManager.CallList)
+            foreach (ChatData data in Engine.CallDataManager.CallList)
 			{
 				AddRow(data);
 			}
@@ -88,7 +88,7 @@ public class AdvCallMessageWindow : MonoBehaviour, IAdvMessageWindow
         {
             rootChildren.SetActive(true);
             multipleScroll.Clear();
-			foreach (ChatData data in engine.CallDataManager.CallList)
+			foreach (ChatData data in Engine.CallDataManager.CallList)
 			{
 				AddRow(data);
 			}

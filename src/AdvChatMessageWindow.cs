@@ -234,7 +234,7 @@ public class AdvChatMessageWindow : MonoBehaviour, IAdvMessageWindow
         {
             rootChildren.SetActive(true);
             multipleScroll.Clear();
-            foreach (ChatData data in engine.ChatDataManager.ChatList)
+            foreach (ChatData data in Engine.ChatDataManager.ChatList)
 			{
 				AddRow(data);
 			}
@@ -248,7 +248,7 @@ public class AdvChatMessageWindow : MonoBehaviour, IAdvMessageWindow
         {
             rootChildren.SetActive(true);
             multipleScroll.Clear();
-			foreach (ChatData data in engine.ChatDataManager.ChatList)
+			foreach (ChatData data in Engine.ChatDataManager.ChatList)
 			{
 				AddRow(data);
 			}

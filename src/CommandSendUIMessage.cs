@@ -333,7 +333,7 @@ public class CommandSendUIMessage : MonoBehaviour
     {
         // The object is deactivated only after the 2 s delay plus the 1 s tween, i.e. 3 s after
         // the call.
-        this.lucky.DOFade(1.0f, 1.0f).SetDelay(2.0f)
+        this.lucky.DOFade(0.0f, 1.0f).SetDelay(2.0f)
           .OnComplete(() =>
           {
               this.lucky.gameObject.SetActive(false);
@@ -370,7 +370,7 @@ public class CommandSendUIMessage : MonoBehaviour
 
     void HideTrust()
     {
-        this.trust.DOFade(1.0f, 1.0f).SetDelay(2.0f)
+        this.trust.DOFade(0.0f, 1.0f).SetDelay(2.0f)
           .OnComplete(() =>
           {
               this.trust.gameObject.SetActive(false);

@@ -237,6 +237,8 @@ public class CompassWindow : GarmeVio.Core.UIWindowBase
         spirit1.onClick.RemoveAllListeners();
         spirit2.onClick.RemoveAllListeners();
         spirit3.onClick.RemoveAllListeners();
+        tip.onClick.RemoveListener(OnClickTip);
+        gyrotoggle.onValueChanged.RemoveListener(OnDrapDownChange);
 
         left.OnPointerDownEvent -= OnPointerDownLeft;
         right.OnPointerDownEvent -= OnPointerDownRight;

@@ -168,9 +168,15 @@ public class UtageBundleRequest : IAssetRequest<UtageBundleRequest>
 
     private void ErrorCallback(ILoader loader, string error)
     {
-        this.loader.errorCallback -= ErrorCallback;
+        loader.errorCallback -= ErrorCallback;
         this.error = error;
         isDone = true;
+        // The asset will not load, so the retained dependencies are released now, once.
+        foreach (var dependency in _dependencies)
+        {
+            dependency.Value.Release();
+        }
+        _dependencies.Clear();
         if (errorCallback != null)
         {
             errorCallback(loader, error);

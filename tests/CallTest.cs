@@ -51,6 +51,24 @@ namespace Tests
         }
 
         [Fact]
+        public void HiddenWindowsShownOrMadeCurrentFindTheEngineThemselves()
+        {
+            ChatScene s = new ChatScene(hidden: true);
+            s.Current("CallMessageWindow");
+            s.Engine.MessageWindowManager.ChangeActiveWindow("ChatMessageWindow", true);
+            s.Say("theirs:Hi");
+            Assert.Single(s.Call.multipleScroll.Data);
+            Assert.True(s.Chat.gameObject.activeSelf);
+
+            s = new ChatScene(hidden: true);
+            s.Engine.MessageWindowManager.ChangeActiveWindow("CallMessageWindow", true);
+            s.Current("ChatMessageWindow");
+            s.Say("theirs:Hi");
+            Assert.Equal(2, s.Chat.multipleScroll.Data.Count);
+            Assert.True(s.Call.gameObject.activeSelf);
+        }
+
+        [Fact]
         public void RowKindsTrimmingAndUnknownVersion()
         {
             ChatScene s = new ChatScene(2);

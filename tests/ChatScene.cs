@@ -15,7 +15,8 @@ namespace Tests
         public AdvCallMessageWindow Call;
         public AdvUguiSelectionManagerEx Choices;
 
-        public ChatScene(int maxLog = int.MaxValue)
+        // Hidden: both windows start inactive, so no frame runs on them before the script shows them.
+        public ChatScene(int maxLog = int.MaxValue, bool hidden = false)
         {
             World.Reset();
             GameObject prefabs = new GameObject("Prefabs");
@@ -56,6 +57,8 @@ namespace Tests
             Call.multipleScroll = Scroll(Call.rootChildren, cell, time);
             Call.caller = Rect(call, "Caller").gameObject.AddComponent<Text>();
             Call.calling = Rect(call, "Calling").gameObject.AddComponent<Text>();
+            chat.SetActive(!hidden);
+            call.SetActive(!hidden);
 
             GameObject ui = new GameObject("SelectionManager");
             ui.SetActive(false);

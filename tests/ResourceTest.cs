@@ -45,6 +45,12 @@ namespace Tests
             // Under one version, the first row's md5, the manifest's, tells whether any changed.
             Assert.Equal(new[] { "ResourceInfo.csv", "Windows", UI(3) }, Rewritten(persistent, null, "Windows", UI(3)));
             Assert.Empty(Rewritten(persistent, "9.0", UI(1)));
+
+            // The persistent manifest is gone: the boot still ends, and no bundle is known.
+            File.Delete(Path.Combine(persistent, Dir, "Windows"));
+            World.Reset();
+            Launch.Run(persistent);
+            Assert.Null(App.Instance.Get<IResourceModule>().Load("UI/UI2Window.prefab", null));
         }
 
         [Fact]

@@ -40,12 +40,19 @@ namespace Tests
                 + "{\"components\": [{\"type\": \"DG.Tweening.DOTweenAnimation\", \"id\": \"start\", \"duration\": 0.4}]}, "
                 + "{\"components\": [{\"type\": \"DG.Tweening.DOTweenAnimation\", \"id\": \"start\", \"duration\": 0.2, \"delay\": 0.3}]}, "
                 + "{\"components\": [{\"type\": \"DG.Tweening.DOTweenAnimation\", \"id\": \"disable\", \"duration\": 0.2}]}]}}");
+            // A window whose class the game does not hold.
+            File.WriteAllText(Path.Combine(dir, "ui", "ghostwindow.prefab.bytes"), "{\"GhostWindow\": {\"components\": [{\"type\": \"GarmeVio.Core.UIWindowComponent\", \"uiWindowName\": \"GhostWindow\"}]}}");
             JsonNode manifest = JsonNode.Parse(File.ReadAllText(Path.Combine(dir, "Windows")));
             manifest["AssetBundleManifest"]["ui/probewindow.prefab.bytes"] = new JsonArray();
+            manifest["AssetBundleManifest"]["ui/ghostwindow.prefab.bytes"] = new JsonArray();
             File.WriteAllText(Path.Combine(dir, "Windows"), manifest.ToJsonString());
-            File.AppendAllText(Path.Combine(dir, "ResourceInfo.csv"), "ui/probewindow.prefab.bytes,0,0\n");
+            File.AppendAllText(Path.Combine(dir, "ResourceInfo.csv"), "ui/probewindow.prefab.bytes,0,0\nui/ghostwindow.prefab.bytes,0,0\n");
             Launch.Run(null, assets);
             UIModule ui = World.UI;
+            bool ghost = false;
+            ui.OpenUIAsync("GhostWindow", null, w => ghost = w == null);
+            Assert.True(Host.RunUntil(() => ghost));
+            Assert.Contains("Error: Not find UIWindow: GhostWindow", World.Logs);
 
             ProbeWindow window = (ProbeWindow)Open(ui, "ProbeWindow");
             Assert.Equal("[PopUpLayer]", window.transform.parent.name);
@@ -77,6 +84,15 @@ namespace Tests
             ui.OpenUIAsync("ProbeWindow", null, w => again = (ProbeWindow)w);
             Assert.Same(go, again.gameObject);
             Assert.True(Host.RunUntil(() => again.started, 17));
+
+            // Opened again before its close ends: that close ends first, and the window stays open.
+            again.Close();
+            ProbeWindow third = null;
+            ui.OpenUIAsync("ProbeWindow", null, w => third = (ProbeWindow)w);
+            Assert.True(again.disabled);
+            Assert.True(Host.RunUntil(() => third.started, 17));
+            Assert.True(go.activeSelf);
+            Assert.Same(third, ui.GetUI<ProbeWindow>());
         }
 
         [Fact]

@@ -70,6 +70,15 @@ namespace DG.Tweening
             OnKill();
         }
 
+        // Goes to the end value at once and fires OnComplete; an endless tween stays as it is.
+        public void Complete()
+        {
+            if (active && loops >= 0)
+            {
+                Goto(Duration(true));
+            }
+        }
+
         // Back to the start value (once it has been read), paused.
         public void Rewind(bool includeDelay = true)
         {

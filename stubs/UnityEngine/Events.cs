@@ -67,6 +67,11 @@ namespace UnityEngine.Events
             Add(call);
         }
 
+        public void RemoveListener(UnityAction<T0> call)
+        {
+            Remove(call);
+        }
+
         public void Invoke(T0 arg0)
         {
             foreach (Delegate call in Calls())

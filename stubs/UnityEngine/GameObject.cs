@@ -98,8 +98,13 @@ namespace UnityEngine
             return (T)AddComponent(typeof(T));
         }
 
+        // A type that could not be found gives no component.
         public Component AddComponent(Type type)
         {
+            if (type == null)
+            {
+                return null;
+            }
             foreach (RequireComponent require in type.GetCustomAttributes(typeof(RequireComponent), true))
             {
                 if (GetComponent(require.m_Type0) == null)

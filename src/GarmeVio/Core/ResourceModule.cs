@@ -399,7 +399,7 @@ namespace GarmeVio.Core
                 });
                 manifestLoader.Load();
 
-                while (!manifestLoader.IsDone || null == bundleManifest)
+                while (!manifestLoader.IsDone)
                 {
                     yield return null;
                 }
@@ -482,6 +482,11 @@ namespace GarmeVio.Core
 
         private bool AssetBundleCheck(string assetBundleName)
         {
+            // Without a manifest (it failed to load in Init) no bundle is known.
+            if (null == bundleManifest)
+            {
+                return false;
+            }
             string[] names = bundleManifest.GetAllAssetBundles();
             bool find = false;
             for (int i = 0; i < names.Length; i++)

@@ -235,6 +235,14 @@ namespace GarmeVio.Core
                 // The pooled path runs synchronously, so the callback fires before this method
                 // returns.
                 uiAsset = recycleUI[uiName];
+                // A window reopened before its close ended finishes that close first.
+                foreach (Tween tween in uiAsset.disableTween)
+                {
+                    if (tween.IsPlaying())
+                    {
+                        tween.Complete();
+                    }
+                }
                 // A fresh UIWindowBase is added to the pooled object, because the previous one was
                 // destroyed on close.
                 ui = CreateUIWindow(uiAsset.gameObject, uiName, paramJson);
@@ -264,8 +272,11 @@ namespace GarmeVio.Core
                                 // not changed.
                                 GameObject go = GameObject.Instantiate(obj) as GameObject;
                                 UIWindowBase temp = CreateUIWindow(go, uiName, paramJson);
-                                ShowUI(temp);
-                                showUIStack.Push(temp);
+                                if (temp != null)
+                                {
+                                    ShowUI(temp);
+                                    showUIStack.Push(temp);
+                                }
                                 isLoading = false;
                                 if (callback != null)
                                     callback(temp);
@@ -295,6 +306,11 @@ namespace GarmeVio.Core
                     recycleUI.Add(ui.Key, ui.Value.UIAsset);
                 }
 
+                // Start tweens are rewound, as DisableUI does, so they play again on the next open.
+                foreach (Tween tween in ui.Value.UIAsset.startTween)
+                {
+                    tween.Rewind(true);
+                }
                 ui.Value.gameObject.SetActive(false);
                 ui.Value.gameObject.transform.SetParent(recycleUILayer.transform);
                 SetRectTransform(ui.Value.gameObject.transform as RectTransform);
