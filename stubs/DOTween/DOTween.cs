@@ -60,9 +60,9 @@ namespace DG.Tweening
             {
                 return;
             }
-            if (complete && loops >= 0)
+            if (complete)
             {
-                Goto(Duration(true));
+                Complete();
             }
             active = false;
             playing = false;
