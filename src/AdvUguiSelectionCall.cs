@@ -13,15 +13,14 @@ public class AdvUguiSelectionCall : AdvUguiSelection
 		this.data = data;
 
         IAdvMessageWindow callMessageWindow = null;
-        IAdvMessageWindow[] arrray = engine.MessageWindowManager.GetComponentsInChildren<IAdvMessageWindow>(true);
-        foreach(var windows in arrray)
+        IAdvMessageWindow[] messageWindows = engine.MessageWindowManager.GetComponentsInChildren<IAdvMessageWindow>(true);
+        foreach(var messageWindow in messageWindows)
         {
             // Windows are matched by GameObject name; if several share the name, the last one
             // found wins.
-            string layer = windows.gameObject.name;
-            if (layer.Equals("CallMessageWindow"))
+            if (messageWindow.gameObject.name.Equals("CallMessageWindow"))
             {
-                callMessageWindow = windows;
+                callMessageWindow = messageWindow;
             }
         }
         if (callMessageWindow != null)

@@ -19,13 +19,12 @@ public class AdvUguiSelectionChat : AdvUguiSelection
         text.text = data.Text;
 
         IAdvMessageWindow chatMessageWindow = null;
-        IAdvMessageWindow[] arrray = engine.MessageWindowManager.GetComponentsInChildren<IAdvMessageWindow>(true);
-        foreach (var windows in arrray)
+        IAdvMessageWindow[] messageWindows = engine.MessageWindowManager.GetComponentsInChildren<IAdvMessageWindow>(true);
+        foreach (var messageWindow in messageWindows)
         {
-            string layer = windows.gameObject.name;
-            if (layer.Equals("ChatMessageWindow"))
+            if (messageWindow.gameObject.name.Equals("ChatMessageWindow"))
             {
-                chatMessageWindow = windows;
+                chatMessageWindow = messageWindow;
             }
         }
         if (chatMessageWindow != null)

@@ -67,8 +67,8 @@ public class CodeLockWindow : UIWindowBase
 		btn7.onClick.AddListener(delegate { OnClickNumBtn(7); });
 		btn8.onClick.AddListener(delegate { OnClickNumBtn(8); });
 		btn9.onClick.AddListener(delegate { OnClickNumBtn(9); });
-		returnBtn.onClick.AddListener(OnClikReturn);
-		confirmBtn.onClick.AddListener(OnClicConfirm);
+		returnBtn.onClick.AddListener(OnClickReturn);
+		confirmBtn.onClick.AddListener(OnClickConfirm);
 
 		confirmBtn.interactable = false;
 		tweenAnimation.gameObject.SetActive(false);
@@ -121,7 +121,7 @@ public class CodeLockWindow : UIWindowBase
 		}
 	}
 
-	private void OnClicConfirm()
+	private void OnClickConfirm()
 	{
 		string newNum = numText.Replace(" ", "");
 
@@ -156,7 +156,7 @@ public class CodeLockWindow : UIWindowBase
 		}
 	}
 
-	private void OnClikReturn()
+	private void OnClickReturn()
 	{
 		if(numText.Length > 0)
 		{

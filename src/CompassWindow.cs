@@ -28,7 +28,7 @@ public class CompassWindow : GarmeVio.Core.UIWindowBase
 
     private Button tip;
 
-    private CanvasGroup hintGoup;
+    private CanvasGroup hintGroup;
 
     private Toggle gyrotoggle;
     private Toggle btntoggle;
@@ -39,7 +39,7 @@ public class CompassWindow : GarmeVio.Core.UIWindowBase
     private bool canUseGyro;
 
     private float radians;
-    private string spirtit = string.Empty;
+    private string spirits = string.Empty;
 
     private float tempTrueHeading; //指南针初始值
 
@@ -64,7 +64,7 @@ public class CompassWindow : GarmeVio.Core.UIWindowBase
 
         pointer = GetUIComponent<Image>("Pointer");
         panel = GetUIObject("Panel");
-        hintGoup = GetUIComponent<CanvasGroup>("Hint");
+        hintGroup = GetUIComponent<CanvasGroup>("Hint");
 
         left = GetUIComponent<ButtonEventHandler>("Left");
         right = GetUIComponent<ButtonEventHandler>("Right");
@@ -124,7 +124,7 @@ public class CompassWindow : GarmeVio.Core.UIWindowBase
         
 
         showHint = false;
-        hintGoup.alpha = 0;
+        hintGroup.alpha = 0;
 
         if (!PlayerPrefs.HasKey("CompassTip"))
         {
@@ -142,7 +142,7 @@ public class CompassWindow : GarmeVio.Core.UIWindowBase
         if (null != ResourceModule.engine)
         {
             int index = ResourceModule.engine.Param.GetParameterInt(UIAsset.paramJson);
-            spirtit = index.ToString();
+            spirits = index.ToString();
         }
         // The target is taken within 50 degrees either side of the starting heading, then wrapped
         // back into 0..360.
@@ -195,13 +195,13 @@ public class CompassWindow : GarmeVio.Core.UIWindowBase
         left.OnPointerUpEvent += OnPointerUpLeft;
         right.OnPointerUpEvent += OnPointerUpRight;
         // Only the gyro toggle is watched. In the toggle group, turning it off means button mode.
-        gyrotoggle.onValueChanged.AddListener(OnDrapDownChange);
+        gyrotoggle.onValueChanged.AddListener(OnGyroToggleChanged);
     }
 
     /// <summary>
-    /// 下拉选项卡改变。
+    /// 陀螺仪开关改变。
     /// </summary>
-    private void OnDrapDownChange(bool isOn)
+    private void OnGyroToggleChanged(bool isOn)
     {
         if (isOn)
         {
@@ -238,7 +238,7 @@ public class CompassWindow : GarmeVio.Core.UIWindowBase
         spirit2.onClick.RemoveAllListeners();
         spirit3.onClick.RemoveAllListeners();
         tip.onClick.RemoveListener(OnClickTip);
-        gyrotoggle.onValueChanged.RemoveListener(OnDrapDownChange);
+        gyrotoggle.onValueChanged.RemoveListener(OnGyroToggleChanged);
 
         left.OnPointerDownEvent -= OnPointerDownLeft;
         right.OnPointerDownEvent -= OnPointerDownRight;
@@ -298,7 +298,7 @@ public class CompassWindow : GarmeVio.Core.UIWindowBase
             curAngle = tth;
             if (showHint)
             {
-                hintGoup.DOFade(0f, 1.5f);
+                hintGroup.DOFade(0f, 1.5f);
                 showHint = false;
             }
         }
@@ -310,7 +310,7 @@ public class CompassWindow : GarmeVio.Core.UIWindowBase
         if (interval <= 0f && !showHint)
         {
             showHint = true;
-            hintGoup.DOFade(1f, 1.5f);
+            hintGroup.DOFade(1f, 1.5f);
         }
 
         // Found when within 5 degrees of the target. The second test covers the wrap at 360: with
@@ -321,7 +321,7 @@ public class CompassWindow : GarmeVio.Core.UIWindowBase
             ShowSpirit();
             if (showHint)
             {
-                hintGoup.DOFade(0f, 1.5f);
+                hintGroup.DOFade(0f, 1.5f);
                 showHint = false;
             }    
         }
@@ -371,7 +371,7 @@ public class CompassWindow : GarmeVio.Core.UIWindowBase
         TiltDownEffect td = null;
         // The story parameter is read as a string of digits. Each digit 1, 2 or 3 shows that
         // charm, so a value of 13 shows charms 1 and 3.
-        if (spirtit.Contains((1).ToString()))
+        if (spirits.Contains((1).ToString()))
         {
             spirit1.gameObject.SetActive(true);
             td = sp1Tween.GetComponent<TiltDownEffect>();
@@ -381,7 +381,7 @@ public class CompassWindow : GarmeVio.Core.UIWindowBase
             td.enabled = true;
             sp1Tween.DOPlay();
         }
-        if (spirtit.Contains((2).ToString()))
+        if (spirits.Contains((2).ToString()))
         {
             spirit2.gameObject.SetActive(true);
             td = sp2Tween.GetComponent<TiltDownEffect>();
@@ -389,7 +389,7 @@ public class CompassWindow : GarmeVio.Core.UIWindowBase
             td.enabled = true;
             sp2Tween.DOPlay();
         }
-        if (spirtit.Contains((3).ToString()))
+        if (spirits.Contains((3).ToString()))
         {
             spirit3.gameObject.SetActive(true);
             td = sp3Tween.GetComponent<TiltDownEffect>();

@@ -87,19 +87,19 @@ public class UtageBundleRequest : IAssetRequest<UtageBundleRequest>
                 if (resModule.AllLoader.ContainsKey(dependsABUrl + option.ToString()))
                 {
                     depLoader = resModule.AllLoader[dependsABUrl + option.ToString()];
-                    depLoader.completeCallback += DependonciesCompleteCallback;
+                    depLoader.completeCallback += DependenciesCompleteCallback;
                     depLoader.errorCallback += ErrorCallback;
                     depLoader.Retain();
                     // A dependency that already finished counts as complete now.
                     if (depLoader.IsDone)
                     {
-                        DependonciesCompleteCallback(depLoader);
+                        DependenciesCompleteCallback(depLoader);
                     }
                 }
                 else
                 {
                     depLoader = new WWWLoader();
-                    depLoader.Init(dependsABUrl, DependonciesCompleteCallback, ErrorCallback);
+                    depLoader.Init(dependsABUrl, DependenciesCompleteCallback, ErrorCallback);
                     // New dependency loaders start at once; the main loader waits until all of
                     // them complete.
                     depLoader.Load();
@@ -153,10 +153,10 @@ public class UtageBundleRequest : IAssetRequest<UtageBundleRequest>
         completeCallback = null;
     }
 
-    private void DependonciesCompleteCallback(ILoader loader)
+    private void DependenciesCompleteCallback(ILoader loader)
     {
         completeNum++;
-        loader.completeCallback -= DependonciesCompleteCallback;
+        loader.completeCallback -= DependenciesCompleteCallback;
 
         // Starts the main loader only after every dependency completed, and only in the request
         // that created it.

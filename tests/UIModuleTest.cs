@@ -101,7 +101,7 @@ namespace Tests
             World.Boot();
             UI1Window normal = World.Open<UI1Window>();
             // A path the prefab does not hold is logged.
-            Assert.Null(normal.GetComponetFromPath(typeof(Image), "Nope", normal.transform));
+            Assert.Null(normal.GetComponentFromPath(typeof(Image), "Nope", normal.transform));
             Assert.Contains("Error: [UI1Window]GetComponet Error: Nope", World.Logs);
             UI2Window fixedOne = World.Open<UI2Window>();
             UI3Window hiding = World.Open<UI3Window>();

@@ -101,8 +101,8 @@ namespace GarmeVio.Core
             {
                 if (string.IsNullOrEmpty(targetPlatform))
                 {
-                    var assemblys =  AppDomain.CurrentDomain.GetAssemblies();
-                    foreach (var assembly in assemblys)
+                    var assemblies =  AppDomain.CurrentDomain.GetAssemblies();
+                    foreach (var assembly in assemblies)
                     {
                         if (assembly.GetName().Name == "UnityEditor")
                         {

@@ -123,7 +123,7 @@ namespace GarmeVio.Core
         /// <summary>
         /// 通过查找路径获取组件
         /// </summary>
-        public object GetComponetFromPath(Type type, string uri, Transform findTrans)
+        public object GetComponentFromPath(Type type, string uri, Transform findTrans)
         {
             // uri is a path relative to findTrans, for example "Panel/Button". Logs and returns
             // null when nothing is found there.
@@ -148,10 +148,10 @@ namespace GarmeVio.Core
         /// <summary>
         /// 通过查找路径获取组件
         /// </summary>
-        public T GetPathComponetFromPath<T>(string uri, Transform findTrans) where T : UnityEngine.Object
+        public T GetPathComponentFromPath<T>(string uri, Transform findTrans) where T : UnityEngine.Object
         {
             // A missing object yields null here.
-            return (T)GetComponetFromPath(typeof(T), uri, findTrans);
+            return (T)GetComponentFromPath(typeof(T), uri, findTrans);
         }
 
         /// <summary>
