@@ -21,7 +21,7 @@ public class CompassWindow : GarmeVio.Core.UIWindowBase
     private DOTweenAnimation sp2Tween;
     private DOTweenAnimation sp3Tween;
 
-    private DOTweenAnimation lightObj;
+    private DOTweenAnimation lightTween;
 
     private ButtonEventHandler left;
     private ButtonEventHandler right;
@@ -38,10 +38,10 @@ public class CompassWindow : GarmeVio.Core.UIWindowBase
 
     private bool canUseGyro;
 
-    private float radians;
+    private float targetAngle;
     private string spirits = string.Empty;
 
-    private float tempTrueHeading; //指南针初始值
+    private float trueHeading; //指南针初始值
 
     private bool clickRight;
     private bool clickLeft;
@@ -77,7 +77,7 @@ public class CompassWindow : GarmeVio.Core.UIWindowBase
         sp2Tween = GetUIComponent<DOTweenAnimation>("SpiritBtn2");
         sp3Tween = GetUIComponent<DOTweenAnimation>("SpiritBtn3");
 
-        lightObj = GetUIComponent<DOTweenAnimation>("Light");
+        lightTween = GetUIComponent<DOTweenAnimation>("Light");
 
         tip = GetUIComponent<Button>("Tip");
         tip.gameObject.SetActive(false);
@@ -132,12 +132,12 @@ public class CompassWindow : GarmeVio.Core.UIWindowBase
             tip.gameObject.SetActive(true);
         }
 
-        tempTrueHeading = 0f;
+        trueHeading = 0f;
         // Sets the starting heading from the compass. Without gyro support it stays 0.
         MoveCompass();
 
         // Maps the heading into (0, 360]: -30 becomes 330, and 0 becomes 360.
-        float tth = tempTrueHeading > 0 ? tempTrueHeading : 360f + tempTrueHeading;
+        float tth = trueHeading > 0 ? trueHeading : 360f + trueHeading;
 
         if (null != ResourceModule.engine)
         {
@@ -148,8 +148,8 @@ public class CompassWindow : GarmeVio.Core.UIWindowBase
         // back into 0..360.
         float max = tth + 50f;
         float min = tth - 50f;
-        radians = Random.Range(min, max);
-        radians = (radians > 360) ? radians - 360 : (radians < 0) ? 360 + radians : radians;
+        targetAngle = Random.Range(min, max);
+        targetAngle = (targetAngle > 360) ? targetAngle - 360 : (targetAngle < 0) ? 360 + targetAngle : targetAngle;
 
         interval = 5f;
 
@@ -170,7 +170,7 @@ public class CompassWindow : GarmeVio.Core.UIWindowBase
             left.gameObject.SetActive(true);
         }
 
-        lightObj.gameObject.SetActive(false);
+        lightTween.gameObject.SetActive(false);
         panel.SetActive(false);
         spirit1.gameObject.SetActive(false);
         spirit2.gameObject.SetActive(false);
@@ -227,8 +227,8 @@ public class CompassWindow : GarmeVio.Core.UIWindowBase
             pointer.transform.DOKill();
         }
 
-        lightObj.DOPause();
-        lightObj.gameObject.SetActive(false);
+        lightTween.DOPause();
+        lightTween.gameObject.SetActive(false);
 
         sp1Tween.DORewind();
         sp2Tween.DORewind();
@@ -276,19 +276,19 @@ public class CompassWindow : GarmeVio.Core.UIWindowBase
             {
                 // The buttons turn the heading at 50 degrees per second. The modulo keeps the
                 // value within (-360, 360).
-                tempTrueHeading = (tempTrueHeading + (50 * Time.deltaTime)) % 360;
+                trueHeading = (trueHeading + (50 * Time.deltaTime)) % 360;
             }
             else if (clickRight)
             {
-                tempTrueHeading = (tempTrueHeading - (50 * Time.deltaTime)) % 360;
+                trueHeading = (trueHeading - (50 * Time.deltaTime)) % 360;
             }
 
-            Quaternion target = Quaternion.Euler(0, 0, tempTrueHeading);
+            Quaternion target = Quaternion.Euler(0, 0, trueHeading);
             // Slerping 5% of the way each frame smooths the needle, so it lags behind the heading.
             pointer.transform.localRotation = Quaternion.Slerp(pointer.transform.localRotation, target, 0.05f);
         }
 
-        float tth = tempTrueHeading > 0 ? tempTrueHeading : 360f + tempTrueHeading;
+        float tth = trueHeading > 0 ? trueHeading : 360f + trueHeading;
 
         // Moving more than 15 degrees counts as activity. It restarts the 5 second idle countdown
         // and fades out any hint showing. Holding still for 5 seconds fades the hint in.
@@ -315,7 +315,7 @@ public class CompassWindow : GarmeVio.Core.UIWindowBase
 
         // Found when within 5 degrees of the target. The second test covers the wrap at 360: with
         // tth 2 and a target of 358, 2 + 360 - 358 = 4 counts as a hit.
-        if (Mathf.Abs(tth - radians) < 5f || Mathf.Abs(tth + 360 - radians) < 5f)
+        if (Mathf.Abs(tth - targetAngle) < 5f || Mathf.Abs(tth + 360 - targetAngle) < 5f)
         {
             isEnd = true;
             ShowSpirit();
@@ -350,8 +350,8 @@ public class CompassWindow : GarmeVio.Core.UIWindowBase
     void ShowSpirit()
     {
         Handheld.Vibrate();
-        lightObj.gameObject.SetActive(true);
-        lightObj.DOPlay();
+        lightTween.gameObject.SetActive(true);
+        lightTween.DOPlay();
 
         // The shake loops forever (-1) until DOKill in OnDisable or ChoicePath.
         tweener = pointer.transform.DOShakeRotation(5.0f, 45.0f, 15, 15.0f).SetLoops(-1, LoopType.Yoyo);
@@ -481,7 +481,7 @@ public class CompassWindow : GarmeVio.Core.UIWindowBase
         // heading of 50 becomes 400, then 40 after the modulo.
         th = th * 8.0f;
         th %= 360;
-        tempTrueHeading = th;
+        trueHeading = th;
 
         Quaternion target = Quaternion.Euler(0, 0, th);
         pointer.transform.localRotation = Quaternion.Slerp(pointer.transform.localRotation, target, 0.05f);
@@ -494,9 +494,9 @@ public class CompassWindow : GarmeVio.Core.UIWindowBase
 
         // Looks up the sound effect by its label and loads it before playing, so files that are
         // not loaded yet still play.
-        var ret = AssetFileManager.GetFileCreateIfMissing(ResourceModule.engine.DataManager.SettingDataManager.SoundSetting.LabelToFilePath(name, SoundType.Se), ResourceModule.engine.DataManager.SettingDataManager.SoundSetting.FindData(name));
+        var file = AssetFileManager.GetFileCreateIfMissing(ResourceModule.engine.DataManager.SettingDataManager.SoundSetting.LabelToFilePath(name, SoundType.Se), ResourceModule.engine.DataManager.SettingDataManager.SoundSetting.FindData(name));
 
-        AssetFileManager.Load(ret, this);
-        ResourceModule.engine.SoundManager.PlaySe(ret, 1, name, SoundPlayMode.Add, isLoop);
+        AssetFileManager.Load(file, this);
+        ResourceModule.engine.SoundManager.PlaySe(file, 1, name, SoundPlayMode.Add, isLoop);
     }
 }

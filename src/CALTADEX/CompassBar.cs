@@ -162,4 +162,4 @@ public class CompassBar : MonoBehaviour {
         return false;
     }
 }
-} // namespace TL
+} // namespace CALTADEX

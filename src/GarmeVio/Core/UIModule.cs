@@ -271,15 +271,15 @@ namespace GarmeVio.Core
                                 // A copy of the loaded asset is opened; the prefab asset itself is
                                 // not changed.
                                 GameObject go = GameObject.Instantiate(obj) as GameObject;
-                                UIWindowBase temp = CreateUIWindow(go, uiName, paramJson);
-                                if (temp != null)
+                                UIWindowBase window = CreateUIWindow(go, uiName, paramJson);
+                                if (window != null)
                                 {
-                                    ShowUI(temp);
-                                    showUIStack.Push(temp);
+                                    ShowUI(window);
+                                    showUIStack.Push(window);
                                 }
                                 isLoading = false;
                                 if (callback != null)
-                                    callback(temp);
+                                    callback(window);
                             });
             });
             // No bundle of that name: the open ends here, as a repeat open does.
