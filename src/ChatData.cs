@@ -130,7 +130,7 @@ public class ChatData
 			}
 			// Only trailing newlines are trimmed, so a break added to the last command does not
 			// show, while inner breaks remain.
-			return builder.ToString().TrimEnd(new char[1] { '\n' });
+			return builder.ToString().TrimEnd('\n');
 		}
 	}
 

@@ -9,7 +9,7 @@ using UnityEngine;
 /// When it reaches a random hidden heading, the phone vibrates and the charms listed in the story
 /// parameter appear. The chosen one is written back for the story engine and the window closes.
 /// </summary>
-public class CompassWindow : GarmeVio.Core.UIWindowBase
+public class CompassWindow : UIWindowBase
 {
     private Image pointer;
     private GameObject panel;
@@ -359,7 +359,7 @@ public class CompassWindow : GarmeVio.Core.UIWindowBase
         // CameraRoot
         CameraRoot root = ResourceModule.engine.CameraManager.FindCameraRoot("UICamera");
         // Adds the screen effect to the UI camera. OnClick finds and destroys it.
-        VisionAura vision = ( root.GetComponentInChildren<Camera>().gameObject).AddComponent<VisionAura>();
+        VisionAura vision = root.GetComponentInChildren<Camera>().gameObject.AddComponent<VisionAura>();
         vision.Color = new Color(0.14f, 0.18f, 0.26f, 1.0f);
         vision.Twist = 0.18f;
 
@@ -371,7 +371,7 @@ public class CompassWindow : GarmeVio.Core.UIWindowBase
         TiltDownEffect td = null;
         // The story parameter is read as a string of digits. Each digit 1, 2 or 3 shows that
         // charm, so a value of 13 shows charms 1 and 3.
-        if (spirits.Contains((1).ToString()))
+        if (spirits.Contains("1"))
         {
             spirit1.gameObject.SetActive(true);
             td = sp1Tween.GetComponent<TiltDownEffect>();
@@ -381,7 +381,7 @@ public class CompassWindow : GarmeVio.Core.UIWindowBase
             td.enabled = true;
             sp1Tween.DOPlay();
         }
-        if (spirits.Contains((2).ToString()))
+        if (spirits.Contains("2"))
         {
             spirit2.gameObject.SetActive(true);
             td = sp2Tween.GetComponent<TiltDownEffect>();
@@ -389,7 +389,7 @@ public class CompassWindow : GarmeVio.Core.UIWindowBase
             td.enabled = true;
             sp2Tween.DOPlay();
         }
-        if (spirits.Contains((3).ToString()))
+        if (spirits.Contains("3"))
         {
             spirit3.gameObject.SetActive(true);
             td = sp3Tween.GetComponent<TiltDownEffect>();
@@ -420,8 +420,7 @@ public class CompassWindow : GarmeVio.Core.UIWindowBase
         switch (index)
         {
             case 1:
-                TiltDownEffect temp1 = sp1Tween.gameObject.GetComponent<TiltDownEffect>();
-                temp1.enabled = false;
+                sp1Tween.gameObject.GetComponent<TiltDownEffect>().enabled = false;
                 DestroyedEffect fx1 = sp1Tween.gameObject.AddComponent<DestroyedEffect>();
                 fx1.enabled = false;
                 fx1.enabled = true;
@@ -430,16 +429,14 @@ public class CompassWindow : GarmeVio.Core.UIWindowBase
                 DOTween.To(x => fx1.Strength = x, 0f, 1, 1.5f).onComplete = () => { ChoicePath(index); };
                 break;
             case 2:
-                TiltDownEffect temp2 = sp2Tween.gameObject.GetComponent<TiltDownEffect>();
-                temp2.enabled = false;
+                sp2Tween.gameObject.GetComponent<TiltDownEffect>().enabled = false;
                 DestroyedEffect fx2 = sp2Tween.gameObject.AddComponent<DestroyedEffect>();
                 fx2.enabled = false;
                 fx2.enabled = true;
                 DOTween.To(x => fx2.Strength = x, 0f, 1, 1.5f).onComplete = () => { ChoicePath(index); };
                 break;
             case 3:
-                TiltDownEffect temp3 = sp3Tween.gameObject.GetComponent<TiltDownEffect>();
-                temp3.enabled = false;
+                sp3Tween.gameObject.GetComponent<TiltDownEffect>().enabled = false;
                 DestroyedEffect fx3 = sp3Tween.gameObject.GetComponent<DestroyedEffect>();
                 if (null == fx3)
                 {

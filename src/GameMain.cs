@@ -18,7 +18,7 @@ public class GameMain : MonoBehaviour {
         bindData.Bind<IUIModule, UIModule>();
 
         
-        var app = GarmeVio.Core.App.Create(gameObject, bindData);
+        var app = App.Create(gameObject, bindData);
 
         slider.value = 0f;
         progress.text = "0%";

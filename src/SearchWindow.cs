@@ -32,7 +32,7 @@ public class SearchWindow : UIWindowBase, IEnhancedScrollerDelegate
         // handlers.
         closeButton.onClick.AddListener(OnClickClose);
         keyword.text = string.Empty;
-        count.text = string.Format("找到0条结果");
+        count.text = "找到0条结果";
     }
 
     public override void StartTweenComplete()

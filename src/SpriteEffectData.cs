@@ -37,7 +37,7 @@ public class SpriteEffectData
 		{
 			AdvEffectManager.TargetType targetType = AdvEffectManager.TargetType.Default;
 			string target = command.ParseCell< string >( AdvColumnName.Arg1 );
-			string imageEffectType = command.ParseCell<string>(AdvColumnName.Arg2.ToString());
+			string imageEffectType = command.ParseCell<string>(AdvColumnName.Arg2);
 			string animationName = command.ParseCellOptional<string>(AdvColumnName.Arg3, string.Empty);
 			float speed = command.ParseCellOptional<float>(AdvColumnName.Arg6, 0);
 
@@ -92,7 +92,7 @@ public class SpriteEffectData
 	{
 		AdvEffectManager.TargetType targetType = AdvEffectManager.TargetType.Default;
 		string target = command.ParseCell<string>(AdvColumnName.Arg1);
-		string imageEffectType = command.ParseCell<string>(AdvColumnName.Arg2.ToString());
+		string imageEffectType = command.ParseCell<string>(AdvColumnName.Arg2);
 		string animationName = command.ParseCellOptional<string>(AdvColumnName.Arg3, string.Empty);
 		float speed = command.ParseCellOptional<float>(AdvColumnName.Arg6, 0);
 
@@ -147,7 +147,7 @@ public class SpriteEffectData
 		int version = reader.ReadInt32();
 		switch (version)
 		{
-			case 0:
+			case Version:
 				{
 					int count = reader.ReadInt32();
 					for (var j = 0; j < count; ++j)

@@ -106,13 +106,10 @@ public class SpriteEffectDataManager : MonoBehaviour,IAdvSaveData,IBinaryIO {
 		if (isFadeEffect)
 		{
 			IImageEffectStrength fade = spriteEffect as IImageEffectStrength;
-			float start, end;
-            start = 0;
-            end = 1;
 			Timer timer = target.gameObject.AddComponent<Timer>();
 			timer.AutoDestroy = true;
 			timer.StartTimer(engine.Page.ToSkippedTime(time),
-				(x) => { fade.Strength = x.GetCurve(start, end); },
+				(x) => { fade.Strength = x.GetCurve(0, 1); },
 				(x) => {}
 			);
 

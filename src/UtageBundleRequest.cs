@@ -50,9 +50,7 @@ public class UtageBundleRequest : IAssetRequest<UtageBundleRequest>
         // The url must begin with the root and a separator.
         assetName = url.Substring(ResourceModule.GetDynamicStrageRoot().Length + 1,
             url.Length - ResourceModule.GetDynamicStrageRoot().Length - 1);
-        var dependencyNames =
-            ResourceModule.UtageAssetBundleManifest.GetAllDependencies(assetName);
-        this.dependencyNames = dependencyNames;
+        dependencyNames = ResourceModule.UtageAssetBundleManifest.GetAllDependencies(assetName);
         completeCallback = callback;
         this.errorCallback = errorCallback;
         // The key includes the option, so one url with different options gets separate loaders.

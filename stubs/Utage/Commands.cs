@@ -46,18 +46,13 @@ namespace Utage
 
         public T ParseCell<T>(AdvColumnName name)
         {
-            return ParseCell<T>(name.ToString());
-        }
-
-        public T ParseCell<T>(string name)
-        {
-            string text = row.GetCell(name);
+            string text = row.GetCell(name.ToString());
             if (string.IsNullOrEmpty(text))
             {
                 Debug.LogError("Cell " + name + " is empty");
                 return default(T);
             }
-            return Parse<T>(name, text, default(T));
+            return Parse<T>(name.ToString(), text, default(T));
         }
 
         public T ParseCellOptional<T>(AdvColumnName name, T defaultVal)

@@ -51,8 +51,7 @@ namespace GarmeVio.Core
             {
                 loader.LoadAsset( mLoader =>
                 {
-                    UnityEngine.Object uAsset = mLoader.Asset;
-                    utageAssetBundleManifest = uAsset as AssetBundleManifest;
+                    utageAssetBundleManifest = mLoader.Asset as AssetBundleManifest;
                 });
             }, (loader, error) =>
             {
@@ -261,7 +260,7 @@ namespace GarmeVio.Core
                     string assetName = resourceInfoRow[i].ParseCell<string>(0);
                     string outPath = FilePathUtil.Combine(Application.persistentDataPath, AssetBundlePath, assetName);
 
-                    if (System.IO.File.Exists(outPath))
+                    if (File.Exists(outPath))
                     {
                         File.Delete(outPath);
                     }
@@ -390,8 +389,7 @@ namespace GarmeVio.Core
                 {
                     loader.LoadAsset(mLoader =>
                     {
-                        UnityEngine.Object uAsset = mLoader.Asset;
-                        bundleManifest = uAsset as AssetBundleManifest;
+                        bundleManifest = mLoader.Asset as AssetBundleManifest;
                     });
                 }, (loader, error) =>
                 {

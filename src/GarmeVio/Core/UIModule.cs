@@ -441,7 +441,7 @@ namespace GarmeVio.Core
             ui.UIAsset.startTween.Clear();
             float maxDuration = 0;
             Tween maxTimeTween = null;
-            DG.Tweening.DOTweenAnimation[] animations = ui.GetComponentsInChildren<DG.Tweening.DOTweenAnimation>(true);
+            DOTweenAnimation[] animations = ui.GetComponentsInChildren<DOTweenAnimation>(true);
             for (int i = 0; i < animations.Length; i++)
             {
                 animations[i].DOPlayById("start");
@@ -494,7 +494,7 @@ namespace GarmeVio.Core
             ui.UIAsset.disableTween.Clear();
             float maxDuration = 0;
             Tween maxTimeTween = null;
-            DG.Tweening.DOTweenAnimation[] animations = ui.GetComponentsInChildren<DG.Tweening.DOTweenAnimation>();
+            DOTweenAnimation[] animations = ui.GetComponentsInChildren<DOTweenAnimation>();
             for (int i = 0; i < animations.Length; i++)
             {
                 List<Tween> childTweens = animations[i].GetTweens();
