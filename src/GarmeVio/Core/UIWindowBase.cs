@@ -99,12 +99,12 @@ namespace GarmeVio.Core
         public GameObject GetUIObject(string name)
         {
             // Returns null when the name is unknown or the window has no registered objects.
-            GameObject objT = null;
+            GameObject uiObject = null;
             if (UIAsset.allUIObjectDictionary != null)
             {
-                UIAsset.allUIObjectDictionary.TryGetValue(name, out objT);
+                UIAsset.allUIObjectDictionary.TryGetValue(name, out uiObject);
             }
-            return objT;
+            return uiObject;
         }
 
         /// <summary>
@@ -112,12 +112,12 @@ namespace GarmeVio.Core
         /// </summary>
         public T GetUIComponent<T>(string name) where T : UnityEngine.Object
         {
-            GameObject objT = GetUIObject(name);
-            if (null == objT)
+            GameObject uiObject = GetUIObject(name);
+            if (null == uiObject)
             {
                 return null;
             }
-            return objT.GetComponent<T>();
+            return uiObject.GetComponent<T>();
         }
 
         /// <summary>
